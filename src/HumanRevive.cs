@@ -67,5 +67,6 @@ public class HumanRevive : MonoBehaviour
             info.theNextRoadPointIndex = 0;
         }
         info.humanRoadPositions = gameObject.GetComponent<HumanRoadPositions>();
+        info.humanRevive = this;
     }
 }

@@ -451,6 +451,7 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
         var expAmount = otherAreaItem.GetRewardExp();
         ExpUp(expAmount);
         otherAreaItem.ItemDie();
+        other.GetComponent<PlayerController>().SetKillerName(playerName);
         if (!isPlayer)
         {
             return;

@@ -47,7 +47,7 @@ public class PlayerRewardModel : BindableObject {
 				if(OnRankChanged != null) {
 					OnRankChanged();
 				}
-				NotifyPropertyChanged("IsShowIcon");
+				NotifyPropertyChanged("ShowIcon");
 			}
 		}
 	}

@@ -17,6 +17,7 @@ public class RevivableItemInfo : ItemInfo
     internal CarRoadPositions carRoadPositions;
     internal HumanRoadPositions humanRoadPositions;
     internal HumanBorn humanBorn;
+    internal HumanRevive humanRevive;
     internal CarBorn carBorn;
 
     Transform[] roadRositions;
@@ -118,7 +119,11 @@ public class RevivableItemInfo : ItemInfo
 
     private void OnDestroy()
     {
-        if (!isCar)
+        if (humanRevive != null)
+        {
+            humanRevive.StartTiming();
+        }
+        else if (!isCar)
         {
             humanBorn.countOfHuman--;
         }

@@ -43,6 +43,8 @@ public class RewardGetter : MonoBehaviour {
 	void Awake()
 	{
 		instance = this;        
+		// Kept across scene loads, so the last round's record reaches the main menu.
+		DontDestroyOnLoad(gameObject);
 	}
 	
 	// Use this for initialization
