@@ -34,12 +34,7 @@ static class Program
         }
         UnityEngine.Random.InitState(seed);
         Application.quitting += () => quit = true;
-        Scenes.Register();
-        ClientService.Instance.Login(new GameServer(record));
-        // What a boot scene holds: the reward record, kept across every scene load.
-        Scenes.Make("RewardGetter").AddComponent<RewardGetter>();
-        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
-        Host.Step();
+        Scenes.Boot(record);
         string line;
         while (!quit && (line = Console.ReadLine()) != null)
         {
@@ -213,6 +208,7 @@ static class Program
         }
         var parts = value.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(p => p.GetIndexParameters().Length == 0 && (p.PropertyType == typeof(string) || p.PropertyType.IsPrimitive || p.PropertyType.IsEnum))
+            .Where(p => !p.Name.Contains("Image") && !p.Name.Contains("Info") && !p.Name.Contains("Icon") && p.Name != "BgImageName")
             .Select(p => p.Name + "=" + p.GetValue(value));
         return string.Join(" ", parts);
     }

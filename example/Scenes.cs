@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Gravity;
+using Gravity.ColorRoad;
 using Gravity.DataBinding;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,13 +10,27 @@ using UnityEngine.UI;
 /// The project's settings, prefabs and the two scenes, built from the game's components with
 /// their inspector values set as the scene files would.
 /// </summary>
-static class Scenes
+public static class Scenes
 {
     public const int WallLayer = 8;
     public const int HoleLayer = 9;
     public const int FallingLayer = 10;
 
-    public static void Register()
+    /// <summary>
+    /// What happens before the main menu: the settings, prefabs and scenes are registered, the
+    /// client logs in, the boot scene's reward record (kept across every scene load) is made and
+    /// the main menu is loaded.
+    /// </summary>
+    public static void Boot(PlayerRecord record)
+    {
+        Register();
+        ClientService.Instance.Login(new GameServer(record));
+        Make("RewardGetter").AddComponent<RewardGetter>();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+        Host.Step();
+    }
+
+    static void Register()
     {
         Host.SetLayerName(WallLayer, "Wall");
         Host.SetLayerName(HoleLayer, "Hole");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
@@ -167,7 +168,8 @@ namespace Gravity.DataBinding
         }
 
         /// <summary>
-        /// The value at a path of property names joined by dots; null where a step is null.
+        /// The value at a path of property names joined by dots, where a number picks an item of a
+        /// list (a list view's row); null where a step is null.
         /// </summary>
         public static object GetValue(object source, string path)
         {
@@ -177,7 +179,8 @@ namespace Gravity.DataBinding
                 {
                     return null;
                 }
-                source = Property(source, name).GetValue(source);
+                int index;
+                source = source is IList && int.TryParse(name, out index) ? ((IList)source)[index] : Property(source, name).GetValue(source);
             }
             return source;
         }
