@@ -176,7 +176,6 @@ static class Program
     static void PrintView(string name)
     {
         var view = views[name];
-        view.Refresh();
         Console.WriteLine("  " + name + " shows " + view.Count + ":");
         foreach (var item in view)
         {

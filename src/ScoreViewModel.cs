@@ -7,7 +7,7 @@ using Gravity.ColorRoad;
 /// The round's score board: one PlayerRewardModel a hole, ranked by score (equal scores keep the
 /// order the holes joined in). The hole in the lead wears the medal. At the end of the round the
 /// ranks are fixed and each hole's rewards are worked out from its score: exp equal to the score,
-/// gold the score divided by the rank.
+/// gold the score times the number of holes it beat plus one (the last gets its score).
 /// </summary>
 public class ScoreViewModel : BindableMonoBehaviour
 {
@@ -108,7 +108,7 @@ public class ScoreViewModel : BindableMonoBehaviour
         foreach (var model in rankList)
         {
             model.ExpNumber = model.Score;
-            model.RewardNumber = model.Score / model.RankNumber;
+            model.RewardNumber = model.Score * (rankList.Count + 1 - model.RankNumber);
         }
         var player = rankList.FirstOrDefault(item => item.PlayerName == playerName);
         if (player == null)

@@ -111,7 +111,9 @@ namespace UnityEngine
             return list;
         }
 
-        // Sweeps a sphere (radius 0 = ray); colliders overlapping the start are skipped; nearest first.
+        // Sweeps a sphere (radius 0 = ray), nearest first. A ray skips colliders containing its origin;
+        // a sphere cast reports those it overlaps at the start at distance 0, with the normal opposite
+        // the sweep and a zero point, as Unity's SphereCastAll/NonAlloc do.
         static int Cast(Vector3 origin, float radius, Vector3 direction, float maxDistance, int mask)
         {
             s_Hits.Clear();
@@ -124,6 +126,11 @@ namespace UnityEngine
                 float R = r + radius;
                 Vector3 m = origin - c;
                 float cc = Vector3.Dot(m, m) - R * R, b = Vector3.Dot(m, d);
+                if (cc <= 0f && radius > 0f)
+                {
+                    s_Hits.Add(new RaycastHit { point = Vector3.zero, normal = -d, distance = 0f, collider = col });
+                    continue;
+                }
                 if (cc <= 0f || b > 0f) continue;
                 float disc = b * b - cc;
                 if (disc < 0f) continue;

@@ -1,0 +1,557 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Gravity.ColorRoad;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// A robot whose target searches can be asked for directly.
+/// </summary>
+class ProbeRobot : NormalRobot
+{
+    public Transform Closest() => FindClosestTarget();
+    public Transform Furthest() => FindFurthestTarget();
+
+    /// <summary>What the robot does on arriving at a target: it waits maxWaitTime, then blacklists it.</summary>
+    public void GiveUpOn(Transform item)
+    {
+        target = item;
+        maxWaitTime = 0f;
+        SetDirection(Vector3.zero);
+        UpdateWaitTimer();
+    }
+}
+
+public class CityTests
+{
+    static GameMenuViewModel Menu => World.Source<GameMenuViewModel>("GameMenuViewModel");
+    static ScoreViewModel Board => World.Source<ScoreViewModel>(ScoreViewModel.BindName);
+    static HoleItemData Hole(int level) => GameDataSet.Instance.GetHoleData(level);
+    static PlayerController Player => Object.FindObjectsOfType<PlayerController>().Single(p => p.isPlayer);
+    static BaseRobot[] Robots => Object.FindObjectsOfType<BaseRobot>();
+    static T Named<T>(string name) where T : Component => Object.FindObjectsOfType<T>().Single(c => c.name == name);
+    static int Rank(string name) => Board.RankList.Single(m => m.PlayerName == name).RankNumber;
+    static readonly Vector3 Clear = new Vector3(-40, 0, -40);
+
+    /// <summary>
+    /// Into the city with every hole started; the robots are parked far apart and switched off so
+    /// only what a test sets up happens. With start, steps on to the first frame of the round.
+    /// </summary>
+    static PlayerController Enter(bool start = true)
+    {
+        World.Boot();
+        World.EnterCity();
+        Host.Step();
+        var robots = Robots;
+        for (int i = 0; i < robots.Length; i++)
+        {
+            robots[i].enabled = false;
+            robots[i].transform.position = new Vector3(200 + 40 * i, 0, 200);
+        }
+        while (start && !Menu.IsReady)
+        {
+            Host.Step();
+        }
+        return Player;
+    }
+
+    /// <summary>Up from level 1 through the data's cumulative thresholds.</summary>
+    static void LevelTo(PlayerController hole, int level)
+    {
+        for (int l = hole.GetItemLevel(); l < level; l++)
+        {
+            hole.ExpUp(Hole(l).ExpData - (l == 1 ? 0 : Hole(l - 1).ExpData));
+        }
+    }
+
+    static void Over(PlayerController hole, Component item)
+    {
+        var at = item.transform.position;
+        hole.transform.position = new Vector3(at.x, 0, at.z);
+    }
+
+    /// <summary>A hole put together as example/Scenes.cs HolePrefab does; Start runs next frame.</summary>
+    static T NewHole<T>(string name, Vector3 at) where T : PlayerController
+    {
+        var root = Scenes.Make(name, null, at.x, at.y, at.z);
+        root.tag = "Enemy";
+        root.layer = Scenes.HoleLayer;
+        var body = root.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        body.useGravity = false;
+        root.AddComponent<SphereCollider>().isTrigger = true;
+        var hole = root.AddComponent<T>();
+        hole.playerName = name;
+        hole.targetTags = new[] { "Item" };
+        hole.acceleration = 10f;
+        hole.moveSpeed = 4f;
+        hole.targetLayer = Scenes.FallingLayer;
+        hole.deadTime = 3f;
+        hole.scoreTextShowTime = 1f;
+        hole.blackHolePic = Scenes.Make("BlackHolePic", root.transform);
+        hole.targetSensor = Sensor("TargetSensor", hole.blackHolePic.transform, 0f, 1f);
+        hole.destroySensor = Sensor("DestroySensor", hole.blackHolePic.transform, -1f, 0.8f);
+        hole.pipe = Scenes.Make("Pipe", root.transform).transform;
+        Scenes.Make("TargetPosition", root.transform);
+        hole.directionFlag = Scenes.Make("DirectionFlag", root.transform);
+        hole.levelUpEffect = Scenes.Make("LevelUp", root.transform).AddComponent<ParticleSystem>();
+        hole.avatarObj = Scenes.Make("AvatarPivot", root.transform);
+        hole.medalPivot = Scenes.Make("MedalPivot", root.transform, 0, 2, 0).transform;
+        var hud = Scenes.Make("HoleCanvas", root.transform, 0, 3, 0);
+        hud.AddComponent<Canvas>();
+        hole.expImage = Scenes.Make("ExpImage", hud.transform).AddComponent<Image>();
+        return hole;
+    }
+
+    static SensorController Sensor(string name, Transform parent, float y, float radius)
+    {
+        var go = Scenes.Make(name, parent, 0, y, 0);
+        go.layer = Scenes.HoleLayer;
+        var sphere = go.AddComponent<SphereCollider>();
+        sphere.radius = radius;
+        sphere.isTrigger = true;
+        return go.AddComponent<SensorController>();
+    }
+
+    static GameObject[] Icons(Transform hud, string name) =>
+        Enumerable.Range(0, 3).Select(i => { var g = Scenes.Make(name + i, hud); g.SetActive(false); return g; }).ToArray();
+
+    // ---- the jobs ----
+
+    [Fact]
+    public void RoundTimerCountsDownReadyThenTheRoundWithAlarmsAndEndsInSettlement()
+    {
+        World.Boot();
+        World.EnterCity();
+        var timer = Object.FindObjectOfType<RoundTimer>();
+        var menu = Menu;
+        Assert.Equal(MenuSwitch.ReadyMenu, menu.MenuSwitcher);
+        Assert.Equal((int)timer.readyTime, menu.ReadyTime);
+        World.Seconds(1f);
+        Assert.Equal((int)timer.readyTime - 1, menu.ReadyTime);
+        Assert.False(menu.IsReady);
+        while (!menu.IsReady)
+        {
+            Host.Step();
+        }
+        Assert.Equal(MenuSwitch.None, menu.MenuSwitcher);
+
+        // Whole seconds left, cut down: 29.5 s shows as 29.
+        World.Seconds(0.5f);
+        Assert.Equal("00:29", menu.RoundTime);
+
+        World.Seconds(10f); // 19.5 s left: inside the first alarm's window
+        Assert.Equal(MenuSwitch.AlarmMenu, menu.MenuSwitcher);
+        Assert.Equal((int)timer.firstAlarmTime + "秒倒计时", menu.AlarmTime);
+        World.Seconds(timer.lenghtOfAlarmTimeMenuShow); // 16.5 s left: window over
+        Assert.Equal(MenuSwitch.None, menu.MenuSwitcher);
+        Assert.Equal("00:16", menu.RoundTime);
+        World.Seconds(7f); // 9.5 s left
+        Assert.Equal(MenuSwitch.AlarmMenu, menu.MenuSwitcher);
+        Assert.Equal((int)timer.secondAlarmTime + "秒倒计时", menu.AlarmTime);
+        Assert.DoesNotContain("[ads] close", World.Output.ToString());
+
+        World.Seconds(11f); // a second past the end
+        Assert.True(timer.isGameOver);
+        Assert.Equal(MenuSwitch.GameOverMenu, menu.MenuSwitcher);
+        Host.Step();
+        Assert.False(menu.IsReady);
+        var output = World.Output.ToString();
+        Assert.Contains("[ads] close " + GameDataSet.Instance.GetAdvertisementItemData(AdCategory.MainMenuBanner).AdSceneID, output);
+        Assert.Contains("[ads] open " + GameDataSet.Instance.GetAdvertisementItemData(AdCategory.WinLevel).AdSceneID, output);
+
+        // The reused builder starts afresh on every update.
+        menu.UpdateRoundTime(3, 7);
+        Assert.Equal("03:07", menu.RoundTime);
+    }
+
+    [Fact]
+    public void CreatorPutsTheHolesOnDistinctPointsWithUniqueNamesAndRobotKindsByWeight()
+    {
+        var kinds = new List<Type>();
+        for (int seed = 1; seed <= 6; seed++)
+        {
+            World.Boot(null, seed);
+            World.EnterCity();
+            Host.Step();
+            var creator = Object.FindObjectOfType<BlackHoleCreater>();
+            var holes = Object.FindObjectsOfType<PlayerController>();
+            var points = creator.createPositions.Select(p => (p.position.x, p.position.z)).ToList();
+            var at = holes.Select(h => (h.transform.position.x, h.transform.position.z)).ToList();
+            Assert.Equal(creator.enemyCount + 1, holes.Length);
+            Assert.All(at, p => Assert.Contains(p, points));
+            Assert.Equal(holes.Length, at.Distinct().Count());
+
+            var names = holes.Select(h => h.playerName).ToList();
+            Assert.Equal(holes.Length, names.Distinct().Count());
+            Assert.All(names, n => Assert.Contains(n, GameDataSet.Instance.nameDataList));
+            Assert.Equal(PlayerCharacter.Instance.PlayerName, holes.Single(h => h.isPlayer).playerName);
+            Assert.Empty(Host.exceptions);
+
+            // Cumulative thresholds of the weights: the last one is 1.
+            var configs = creator.enemySpawnConfig[0].enemyConfig;
+            float total = configs.Sum(c => c.weight), sum = 0;
+            foreach (var config in configs)
+            {
+                sum += config.weight;
+                Assert.Equal(sum / total, config.propability, 5);
+            }
+            kinds.AddRange(holes.Where(h => !h.isPlayer).Select(h => h.GetType()));
+        }
+        // Weights 1 (normal) to 3 (hard).
+        Assert.Contains(typeof(NormalRobot), kinds);
+        Assert.True(kinds.Count(k => k == typeof(HardRobot)) > kinds.Count(k => k == typeof(NormalRobot)));
+    }
+
+    [Fact]
+    public void SteeringMovesAgainstTheAxesStopsAtTheWallAndSlidesAlongIt()
+    {
+        var player = Enter(start: false);
+        player.transform.position = Clear;
+        Host.SetAxis("Horizontal", 1);
+        Host.Step(10);
+        Assert.Equal(Clear, player.transform.position); // nothing moves before the round
+
+        while (!Menu.IsReady)
+        {
+            Host.Step();
+        }
+        player.transform.position = Clear;
+        World.Seconds(1f);
+        Assert.True(player.transform.position.x < Clear.x - 2f);
+        Assert.Equal(Clear.z, player.transform.position.z, 4);
+
+        Host.SetAxis("Horizontal", 0);
+        Host.SetAxis("Vertical", 1);
+        var from = player.transform.position;
+        World.Seconds(1f);
+        Assert.True(player.transform.position.z < from.z - 2f);
+        Assert.Equal(from.x, player.transform.position.x, 4);
+
+        // Straight at the wall: it stops where its cast sphere touches the wall's.
+        Host.SetAxis("Vertical", 0);
+        Host.SetAxis("Horizontal", -1);
+        player.transform.position = new Vector3(11, 0, -8);
+        World.Seconds(2f);
+        var stop = player.transform.position;
+        Assert.InRange(WallGap(player), -0.01f, player.moveSpeed * Host.frameTime); // within a step
+        World.Seconds(1f);
+        Assert.Equal(stop.x, player.transform.position.x, 3);
+
+        // Diagonally into it: the step along the wall stays.
+        Host.SetAxis("Vertical", -1);
+        World.Seconds(0.5f);
+        Assert.True(player.transform.position.z > stop.z + 1f);
+        Assert.True(WallGap(player) > -0.01f);
+    }
+
+    /// <summary>From the player's wall cast sphere (0.4 of its scale) to the nearest wall sphere.</summary>
+    static float WallGap(PlayerController player) => Object.FindObjectsOfType<SphereCollider>()
+        .Where(c => c.gameObject.layer == Scenes.WallLayer)
+        .Min(w => Vector3.Distance(player.transform.position, w.transform.position) - w.radius) - 0.4f * player.transform.localScale.x;
+
+    [Fact]
+    public void PlayerSwallowsAnUnlockedBuildingUnderItAndScores()
+    {
+        var player = Enter();
+        var building = Named<UnrevivableItemInfo>("Building00");
+        int score = building.score;
+        Over(player, building);
+        World.Seconds(0.5f); // long before it could fall to the kill zone
+        Assert.True(building == null);
+        Assert.Equal(1 + score, Board.PlayerScore);
+        Assert.Equal("+ " + score, FollowBlackHoleMenuViewModel.Instance.ScoreText);
+        Assert.Equal((float)score / Hole(1).ExpData, player.expImage.fillAmount, 4);
+    }
+
+    [Theory]
+    [InlineData("Building03")] // "building_03": not in a new player's bag
+    [InlineData("Building20")] // level 2, over a level-1 hole
+    public void PlayerLeavesWhatItMayNotSwallow(string name)
+    {
+        var player = Enter();
+        var building = Named<UnrevivableItemInfo>(name);
+        var y = building.transform.position.y;
+        Over(player, building);
+        World.Seconds(1.5f);
+        Assert.True(building != null);
+        Assert.Equal(y, building.transform.position.y);
+        Assert.NotEqual(Scenes.FallingLayer, building.GetComponentInChildren<SphereCollider>().gameObject.layer);
+        Assert.Equal(1, Board.PlayerScore);
+        Assert.Equal(0f, player.expImage.fillAmount);
+    }
+
+    [Fact]
+    public void ARobotThatEatsThePlayerIsNamedOnTheDeathMenuAndThePlayerRevives()
+    {
+        var player = Enter();
+        player.transform.position = Clear;
+        var robot = Robots[0];
+        LevelTo(robot, 2);
+        robot.transform.position = Clear;
+        Host.Step(2); // enter, then stay
+        Assert.True(player.IsDead);
+        robot.transform.position = new Vector3(-200, 0, 0);
+        var menu = Menu;
+        Assert.Equal(MenuSwitch.DeathMenu, menu.MenuSwitcher);
+        Assert.Equal(robot.playerName + " 吞食了你", menu.KillerName);
+        Assert.Equal((int)player.deadTime, menu.DeathTime);
+        World.Seconds(1.5f);
+        Assert.Equal((int)player.deadTime - 1, menu.DeathTime);
+        Assert.True(player.IsDead);
+
+        World.Seconds(player.deadTime - 1.5f + 0.1f);
+        Assert.False(player.IsDead);
+        Assert.Equal(MenuSwitch.None, menu.MenuSwitcher);
+        Assert.Equal(Hole(1).HoleScale * Vector3.one, player.blackHolePic.transform.localScale);
+        Assert.All(player.GetComponentsInChildren<Collider>(), c => Assert.True(c.enabled));
+    }
+
+    [Theory]
+    [InlineData(2, 0f, true)]
+    [InlineData(1, 0f, false)]   // same level
+    [InlineData(2, 0.3f, false)] // overlaps, but sticks out past the radius difference (0.1675)
+    public void AHoleEatsARivalOnlyWhenHigherInLevelAndCoveringItWhole(int level, float offset, bool eaten)
+    {
+        var player = Enter();
+        var robot = Robots[0];
+        player.transform.position = Clear;
+        LevelTo(player, level);
+        robot.transform.position = Clear + new Vector3(offset, 0, 0);
+        Host.Step(3);
+        Assert.Equal(eaten, robot.IsDead);
+        Assert.False(player.IsDead);
+        var reward = eaten ? Hole(1).RewardExp : 0;
+        Assert.Equal(1 + reward, Board.PlayerScore);
+        Assert.Equal(eaten ? 1 : 0, Menu.EatCount);
+        if (eaten)
+        {
+            Assert.Equal("吞食对手获得" + reward + "分", FollowBlackHoleMenuViewModel.Instance.BlackHoleScoreText);
+        }
+    }
+
+    [Fact]
+    public void RobotsPickTheClosestItemInTheirSizeWindowAndTheFurthestNotAboveThem()
+    {
+        Enter(start: false);
+        var probe = NewHole<ProbeRobot>("Probe", new Vector3(-200, 0, 0));
+        var hud = probe.transform.Find("HoleCanvas");
+        probe.canvas = hud.GetComponent<Canvas>();
+        probe.enemyNameText = Scenes.Make("Name", hud).AddComponent<Text>();
+        probe.iconBg = Icons(hud, "IconBg");
+        probe.iconStar = Icons(hud, "IconStar");
+        Host.Step();
+        LevelTo(probe, 4); // window [2, 4]
+
+        void Put(string name, float x, float y = 0.5f) => Named<ItemInfo>(name).transform.position = new Vector3(x, y, 0);
+        Put("Building00", -200.5f);     // level 1: below the window
+        Put("Sign1", -199f, 0.2f);      // level 1: below the window
+        Put("Building23", -201f);       // level 2, locked
+        Put("Building20", -202f);       // level 2
+        Put("Building30", -203f);       // level 2
+        Put("Building31", -204f);       // level 2
+        Put("Building21", 300f);        // level 2: far away
+        Put("Building33", 450f);        // locked
+        Put("Sign0", 400f, 3f);         // more than 2 above
+        Put("Tower", -199.8f);          // level 5: above the window
+        Assert.Equal("Building20", probe.Closest().name);
+        Put("Tower", 500f);
+        Assert.Equal("Building21", probe.Furthest().name);
+
+        Named<ItemInfo>("Building20").isDead = true; // dead but still listed
+        Assert.Equal("Building30", probe.Closest().name);
+        probe.GiveUpOn(probe.Closest());
+        Assert.Equal("Building31", probe.Closest().name);
+    }
+
+    [Fact]
+    public void WalkersAndCarsKeepToTheirCapsAndAreReplacedWhenKilled()
+    {
+        Enter(start: false).transform.position = Clear;
+        var born = Object.FindObjectOfType<HumanBorn>();
+        var park = Named<HumanRevive>("ParkPath"); // StandingItems is a HumanRevive too
+        var road = Object.FindObjectOfType<CarBorn>();
+        RevivableItemInfo[] Moving(Func<RevivableItemInfo, bool> of) => Object.FindObjectsOfType<RevivableItemInfo>().Where(of).ToArray();
+
+        World.Seconds(born.timeInterval * (born.maxCountOfHuman + 2));
+        Assert.Equal(born.maxCountOfHuman, Moving(w => w.humanBorn == born).Length);
+        Assert.Equal(road.maxCountOfCars, road.countOfCars);
+        Assert.Equal(road.maxCountOfCars, Moving(w => w.isCar).Length);
+        var walkers = Moving(w => w.humanRevive == park);
+        Assert.Equal(park.maxCountOfHuman, walkers.Length);
+
+        walkers[0].Kill();
+        World.Seconds(park.reviveTime - 0.5f);
+        Assert.Equal(park.maxCountOfHuman - 1, Moving(w => w.humanRevive == park).Length);
+        World.Seconds(1f);
+        Assert.Equal(park.maxCountOfHuman, Moving(w => w.humanRevive == park).Length);
+
+        Moving(w => w.isCar)[0].Kill();
+        Assert.Equal(road.maxCountOfCars - 1, road.countOfCars);
+        Assert.Empty(Host.exceptions);
+    }
+
+    [Fact]
+    public void TheTowerBetweenThePlayerAndItsCameraIsSeenThroughUntilThePlayerMovesAway()
+    {
+        var player = Enter(start: false);
+        var tower = Named<UnrevivableItemInfo>("Tower");
+        var renderer = tower.GetComponentInChildren<MeshRenderer>();
+        var paint = renderer.sharedMaterials[0];
+        // The camera sits 12 up and 10 back (-Z): the tower is on the line from 4 in front of it.
+        player.transform.position = new Vector3(tower.transform.position.x, 0, tower.transform.position.z + 4);
+        Host.Step();
+        Assert.Equal("SeeThrough", renderer.sharedMaterials[0].name);
+        player.transform.position = new Vector3(tower.transform.position.x, 0, tower.transform.position.z + 12);
+        Host.Step();
+        Assert.Same(paint, renderer.sharedMaterials[0]);
+    }
+
+    [Fact]
+    public void TheBoardRanksByScoreMovesTheMedalAndSettlesThePlayersRewards()
+    {
+        var player = Enter();
+        var robot = Robots[0];
+        var medal = LevelItemManager.Instance.medal;
+        Over(robot, Named<ItemInfo>("Building00"));
+        World.Seconds(1.5f);
+        Assert.Equal(1, Rank(robot.playerName));
+        Assert.Same(robot.medalPivot, medal.transform.parent);
+
+        Over(player, Named<ItemInfo>("Building12")); // worth more
+        World.Seconds(1.5f);
+        Assert.Equal(1, Rank(player.playerName));
+        Assert.Equal(2, Rank(robot.playerName));
+        Assert.Same(player.medalPivot, medal.transform.parent);
+
+        int score = Board.PlayerScore;
+        while (!Object.FindObjectOfType<RoundTimer>().isGameOver)
+        {
+            Host.Step();
+        }
+        var mine = Board.RankList.Single(m => m.PlayerName == player.playerName);
+        var record = RewardGetter.Instance.rankInfoRecord;
+        Assert.Equal((1, score), (mine.RankNumber, mine.ExpNumber));
+        Assert.True(mine.RewardNumber > 0);
+        Assert.Equal((1, score, mine.RewardNumber), (record.rankNumber, record.rankExpReward, record.rankCurrencyReward));
+        Assert.Contains("[server] RoundResult rank 1, exp +" + score + ", gold +" + mine.RewardNumber, World.Output.ToString());
+
+        Assert.True(World.Press(Board, "BackMainMenu"));
+        Host.Step();
+        var main = World.Source<MainMenuViewModel>(MainMenuViewModel.BindName);
+        float next = GameDataSet.Instance.playerLevelDataDictionary[1].Experience;
+        float start = (score - mine.RewardNumber) / next, aim = score / next;
+        var first = main.ExpProgress;
+        Assert.InRange(first, start + 1e-4f, aim);
+        World.Seconds(1f);
+        Assert.InRange(main.ExpProgress, Math.Max(first, aim - 0.01f), aim);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void EnemyControllerChasesTheNearestLowerLevelItemOrFirstALowerLevelHole(bool withHole)
+    {
+        var player = Enter(start: false);
+        player.transform.position = Clear;
+        var home = new Vector3(100, 0, -100);
+        var enemy = NewHole<EnemyController>("Enemy", home);
+        enemy.currentCamera = Scenes.Make("Camera", enemy.transform, 0, 12, -10);
+        enemy.targetTags = new[] { "Item", "Enemy", "Player" };
+        enemy.moveSpeed = 1f;
+        enemy.initTime = 5f;
+        var range = Scenes.Make("SearchRange", enemy.transform).AddComponent<SphereCollider>();
+        range.isTrigger = true;
+        range.radius = enemy.searchRangeRadius = 30f;
+        enemy.searchRange = range;
+        var hud = enemy.transform.Find("HoleCanvas");
+        enemy.canvas = hud.GetComponent<Canvas>();
+        enemy.enemyNameText = Scenes.Make("Name", hud).AddComponent<Text>();
+        enemy.iconBg = Icons(hud, "IconBg");
+        enemy.iconStar = Icons(hud, "IconStar");
+        Host.Step();
+        LevelTo(enemy, 2);
+
+        Component Put(string name, float x, float z)
+        {
+            var item = Named<ItemInfo>(name);
+            item.transform.position = home + new Vector3(x, 0.5f, z);
+            return item;
+        }
+        var near = Put("Building00", 10, 0);  // level 1
+        Put("Building02", -25, 0);            // level 1, further
+        Put("Building20", 0, 3);              // level 2: not lower
+        foreach (var item in new[] { "Building00", "Building02", "Building20" })
+        {
+            enemy.HandleTriggerEnterSearchArea(Named<ItemInfo>(item).GetComponentInChildren<Collider>());
+        }
+        Component target = near;
+        if (withHole)
+        {
+            var prey = Robots[0];
+            prey.transform.position = home + new Vector3(0, 0, -20);
+            enemy.HandleTriggerEnterSearchArea(prey.GetComponent<SphereCollider>());
+            target = prey;
+        }
+
+        while (!Menu.IsReady)
+        {
+            Host.Step();
+        }
+        World.Seconds(3.5f); // a wander of noTargetTime, then the choice
+        var from = enemy.transform.position;
+        World.Seconds(1f);
+        var moved = enemy.transform.position - from;
+        var toward = target.transform.position - from;
+        toward.y = 0;
+        Assert.True(moved.magnitude > 0.5f);
+        Assert.True(Vector3.Dot(moved.normalized, toward.normalized) > 0.99f);
+    }
+
+    // ---- rules ----
+
+    [Fact]
+    public void ExpUpGainsOneLevelACallAndTheLastLevelShowsAFullBarAndStopsGrowing()
+    {
+        var player = Enter(start: false);
+        int last = Enumerable.Range(1, 100).Last(l => Hole(l) != null);
+
+        player.ExpUp(Hole(2).ExpData); // past two thresholds, one level
+        Assert.Equal(2, player.GetItemLevel());
+        Assert.Equal((float)(Hole(2).ExpData - Hole(1).ExpData) / Hole(2).ExpData, player.expImage.fillAmount, 4);
+
+        player.ExpUp(Hole(last).ExpData - Hole(2).ExpData);
+        while (player.GetItemLevel() < last)
+        {
+            player.ExpUp(0);
+        }
+        Assert.Equal(1f, player.expImage.fillAmount);
+        var size = player.HoleSize;
+        Assert.Equal(Hole(last).HoleScale * 0.67f, size, 4);
+
+        player.ExpUp(Hole(last).ExpData);
+        Assert.Equal(last, player.GetItemLevel());
+        Assert.Equal(size, player.HoleSize);
+        Assert.Equal(1f, player.expImage.fillAmount);
+    }
+
+    [Fact]
+    public void ALockedBuildingRefusesToFallButStillDropsWhatHangsOnIt()
+    {
+        Enter(start: false);
+        var locked = Named<UnrevivableItemInfo>("Building03");
+        var sign = Named<UnrevivableItemInfo>("Sign0");
+        locked.hangItem = new[] { sign }; // hung on it in the editor
+        var y = sign.transform.position.y;
+
+        Assert.False(locked.StartFallDown(Scenes.FallingLayer));
+        Host.Step(10);
+        Assert.False(sign.isHangUp);
+        Assert.True(sign.transform.position.y < y - 0.1f);
+        Assert.Equal(0.5f, locked.transform.position.y);
+        Assert.True(locked.GetComponent<Rigidbody>().isKinematic);
+    }
+}
