@@ -171,7 +171,7 @@ public static class Scenes
     /// A hole: the swallow area is the root's trigger; the pictures and sensors scale with the
     /// level; the camera (player only) looks down at it.
     /// </summary>
-    static GameObject HolePrefab<T>(string name, string tag, Action<T> configure) where T : PlayerController
+    public static GameObject HolePrefab<T>(string name, string tag, Action<T> configure) where T : PlayerController
     {
         return Host.CreatePrefab(name, root =>
         {
@@ -215,7 +215,7 @@ public static class Scenes
         return go.AddComponent<SensorController>();
     }
 
-    static void RobotParts(BaseRobot robot)
+    public static void RobotParts(BaseRobot robot)
     {
         var hud = robot.transform.Find("HoleCanvas");
         robot.canvas = hud.GetComponent<Canvas>();

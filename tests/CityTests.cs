@@ -73,47 +73,12 @@ public class CityTests
         hole.transform.position = new Vector3(at.x, 0, at.z);
     }
 
-    /// <summary>A hole put together as example/Scenes.cs HolePrefab does; Start runs next frame.</summary>
-    static T NewHole<T>(string name, Vector3 at) where T : PlayerController
+    /// <summary>A hole from the scene's hole prefab, placed at a point; Start runs next frame.</summary>
+    static T NewHole<T>(string name, Vector3 at, Action<T> configure) where T : PlayerController
     {
-        var root = Scenes.Make(name, null, at.x, at.y, at.z);
-        root.tag = "Enemy";
-        root.layer = Scenes.HoleLayer;
-        var body = root.AddComponent<Rigidbody>();
-        body.isKinematic = true;
-        body.useGravity = false;
-        root.AddComponent<SphereCollider>().isTrigger = true;
-        var hole = root.AddComponent<T>();
+        var hole = Object.Instantiate(Scenes.HolePrefab(name, "Enemy", configure), at, Quaternion.identity).GetComponent<T>();
         hole.playerName = name;
-        hole.targetTags = new[] { "Item" };
-        hole.acceleration = 10f;
-        hole.moveSpeed = 4f;
-        hole.targetLayer = Scenes.FallingLayer;
-        hole.deadTime = 3f;
-        hole.scoreTextShowTime = 1f;
-        hole.blackHolePic = Scenes.Make("BlackHolePic", root.transform);
-        hole.targetSensor = Sensor("TargetSensor", hole.blackHolePic.transform, 0f, 1f);
-        hole.destroySensor = Sensor("DestroySensor", hole.blackHolePic.transform, -1f, 0.8f);
-        hole.pipe = Scenes.Make("Pipe", root.transform).transform;
-        Scenes.Make("TargetPosition", root.transform);
-        hole.directionFlag = Scenes.Make("DirectionFlag", root.transform);
-        hole.levelUpEffect = Scenes.Make("LevelUp", root.transform).AddComponent<ParticleSystem>();
-        hole.avatarObj = Scenes.Make("AvatarPivot", root.transform);
-        hole.medalPivot = Scenes.Make("MedalPivot", root.transform, 0, 2, 0).transform;
-        var hud = Scenes.Make("HoleCanvas", root.transform, 0, 3, 0);
-        hud.AddComponent<Canvas>();
-        hole.expImage = Scenes.Make("ExpImage", hud.transform).AddComponent<Image>();
         return hole;
-    }
-
-    static SensorController Sensor(string name, Transform parent, float y, float radius)
-    {
-        var go = Scenes.Make(name, parent, 0, y, 0);
-        go.layer = Scenes.HoleLayer;
-        var sphere = go.AddComponent<SphereCollider>();
-        sphere.radius = radius;
-        sphere.isTrigger = true;
-        return go.AddComponent<SensorController>();
     }
 
     static GameObject[] Icons(Transform hud, string name) =>
@@ -337,12 +302,7 @@ public class CityTests
     public void RobotsPickTheClosestItemInTheirSizeWindowAndTheFurthestNotAboveThem()
     {
         Enter(start: false);
-        var probe = NewHole<ProbeRobot>("Probe", new Vector3(-200, 0, 0));
-        var hud = probe.transform.Find("HoleCanvas");
-        probe.canvas = hud.GetComponent<Canvas>();
-        probe.enemyNameText = Scenes.Make("Name", hud).AddComponent<Text>();
-        probe.iconBg = Icons(hud, "IconBg");
-        probe.iconStar = Icons(hud, "IconStar");
+        var probe = NewHole<ProbeRobot>("Probe", new Vector3(-200, 0, 0), Scenes.RobotParts);
         Host.Step();
         LevelTo(probe, 4); // window [2, 4]
 
@@ -458,7 +418,7 @@ public class CityTests
         var player = Enter(start: false);
         player.transform.position = Clear;
         var home = new Vector3(100, 0, -100);
-        var enemy = NewHole<EnemyController>("Enemy", home);
+        var enemy = NewHole<EnemyController>("Enemy", home, e => { });
         enemy.currentCamera = Scenes.Make("Camera", enemy.transform, 0, 12, -10);
         enemy.targetTags = new[] { "Item", "Enemy", "Player" };
         enemy.moveSpeed = 1f;
