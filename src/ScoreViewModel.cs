@@ -6,8 +6,8 @@ using Gravity.ColorRoad;
 /// <summary>
 /// The round's score board: one PlayerRewardModel a hole, ranked by score (equal scores keep the
 /// order the holes joined in). The hole in the lead wears the medal. At the end of the round the
-/// ranks are fixed and each hole's rewards are worked out from its score: exp equal to the score,
-/// gold the score times the number of holes it beat plus one (the last gets its score).
+/// ranks are fixed and each hole's rewards are worked out from its score: exp and gold each equal
+/// to the score. Once settled, the board no longer changes.
 /// </summary>
 public class ScoreViewModel : BindableMonoBehaviour
 {
@@ -33,6 +33,7 @@ public class ScoreViewModel : BindableMonoBehaviour
 
     private string playerName;
     private string leaderName;
+    private bool isSettled;
 
     private static ScoreViewModel instance;
     public static ScoreViewModel Instance
@@ -76,12 +77,12 @@ public class ScoreViewModel : BindableMonoBehaviour
     }
 
     /// <summary>
-    /// Adds to a hole's score and ranks again; a new leader gets the medal.
+    /// Adds to a hole's score and ranks again; a new leader gets the medal. Nothing after the settlement.
     /// </summary>
     public void UpdateBalckHoleInfo(string name, int addScore)
     {
         var model = rankList.FirstOrDefault(item => item.PlayerName == name);
-        if (model == null)
+        if (model == null || isSettled)
         {
             return;
         }
@@ -104,11 +105,12 @@ public class ScoreViewModel : BindableMonoBehaviour
     /// </summary>
     public void GetSettlementRank()
     {
+        isSettled = true;
         Rank();
         foreach (var model in rankList)
         {
             model.ExpNumber = model.Score;
-            model.RewardNumber = model.Score * (rankList.Count + 1 - model.RankNumber);
+            model.RewardNumber = model.Score;
         }
         var player = rankList.FirstOrDefault(item => item.PlayerName == playerName);
         if (player == null)

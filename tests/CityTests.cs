@@ -34,6 +34,7 @@ public class CityTests
     static BaseRobot[] Robots => Object.FindObjectsOfType<BaseRobot>();
     static T Named<T>(string name) where T : Component => Object.FindObjectsOfType<T>().Single(c => c.name == name);
     static int Rank(string name) => Board.RankList.Single(m => m.PlayerName == name).RankNumber;
+    static int Score(string name) => Board.RankList.Single(m => m.PlayerName == name).Score;
     static readonly Vector3 Clear = new Vector3(-40, 0, -40);
 
     /// <summary>
@@ -387,25 +388,32 @@ public class CityTests
         Assert.Equal(2, Rank(robot.playerName));
         Assert.Same(player.medalPivot, medal.transform.parent);
 
-        int score = Board.PlayerScore;
-        while (!Object.FindObjectOfType<RoundTimer>().isGameOver)
-        {
-            Host.Step();
-        }
+        // The round ends while the robot's next building, worth more than the lead, is still falling.
+        int score = Board.PlayerScore, robotScore = Score(robot.playerName);
+        var late = Named<ItemInfo>("Building10");
+        Over(robot, late);
+        Host.Step();
+        Object.FindObjectOfType<RoundTimer>().oneRoundTime = 0f;
+        Host.Step();
+        Assert.True(Object.FindObjectOfType<RoundTimer>().isGameOver);
+        World.Seconds(1.5f);
+        Assert.True(late == null);
+        Assert.Equal((robotScore, 2), (Score(robot.playerName), Rank(robot.playerName)));
+        Assert.Same(player.medalPivot, medal.transform.parent);
+
         var mine = Board.RankList.Single(m => m.PlayerName == player.playerName);
         var record = RewardGetter.Instance.rankInfoRecord;
-        Assert.Equal((1, score), (mine.RankNumber, mine.ExpNumber));
-        Assert.True(mine.RewardNumber > 0);
-        Assert.Equal((1, score, mine.RewardNumber), (record.rankNumber, record.rankExpReward, record.rankCurrencyReward));
-        Assert.Contains("[server] RoundResult rank 1, exp +" + score + ", gold +" + mine.RewardNumber, World.Output.ToString());
+        Assert.Equal((1, score, score), (mine.RankNumber, mine.ExpNumber, mine.RewardNumber));
+        Assert.Equal((1, score, score), (record.rankNumber, record.rankExpReward, record.rankCurrencyReward));
+        Assert.Contains("[server] RoundResult rank 1, exp +" + score + ", gold +" + score, World.Output.ToString());
 
         Assert.True(World.Press(Board, "BackMainMenu"));
         Host.Step();
         var main = World.Source<MainMenuViewModel>(MainMenuViewModel.BindName);
         float next = GameDataSet.Instance.playerLevelDataDictionary[1].Experience;
-        float start = (score - mine.RewardNumber) / next, aim = score / next;
-        var first = main.ExpProgress;
-        Assert.InRange(first, start + 1e-4f, aim);
+        float aim = score / next;
+        var first = main.ExpProgress; // from the exp before the round: none
+        Assert.InRange(first, 1e-4f, aim);
         World.Seconds(1f);
         Assert.InRange(main.ExpProgress, Math.Max(first, aim - 0.01f), aim);
     }
