@@ -360,12 +360,10 @@ public static class Scenes
         var killZone = Make("KillZone", null, 0, -1010, 0);
         Sphere(killZone, 1000f, true);
         killZone.AddComponent<KillZone>();
-        for (int i = 0; i < 9; i++)
-        {
-            var wall = Make("Wall" + i, null, 16, 0, -16 + i * 4);
-            wall.layer = WallLayer;
-            Sphere(wall, 2f, false);
-        }
+        // The city's east edge: a sphere so large that its face is flat at a hole's scale.
+        var wall = Make("Wall", null, 1016, 0, 0);
+        wall.layer = WallLayer;
+        Sphere(wall, 1000f, false);
         var holeCollider = Make("HoleCollider").AddComponent<HoleColliderController>();
         holeCollider.meshCollider = holeCollider.gameObject.AddComponent<MeshCollider>();
         holeCollider.pipes = new Transform[0];

@@ -207,11 +207,18 @@ public class CityTests
         World.Seconds(1f);
         Assert.Equal(stop.x, player.transform.position.x, 3);
 
-        // Diagonally into it: the step along the wall stays.
+        // Diagonally into it: the step along the wall stays, all along the flat wall.
         Host.SetAxis("Vertical", -1);
-        World.Seconds(0.5f);
-        Assert.True(player.transform.position.z > stop.z + 1f);
+        World.Seconds(8f);
+        Assert.True(player.transform.position.z > stop.z + 20f);
         Assert.True(WallGap(player) > -0.01f);
+
+        // Steering away leaves it.
+        Host.SetAxis("Vertical", 0);
+        Host.SetAxis("Horizontal", 1);
+        var along = player.transform.position;
+        World.Seconds(0.5f);
+        Assert.True(player.transform.position.x < along.x - 1f);
     }
 
     /// <summary>From the player's wall cast sphere (0.4 of its scale) to the nearest wall sphere.</summary>
