@@ -44,9 +44,11 @@ public static class Scenes
         {
             Host.RegisterResource("BlackHoles/" + name, Host.CreatePrefab(name, go => go.AddComponent<PlayerItem>()));
         }
-        walkers = new[] { MovingItemPrefab("Walker", false, 1, 2, 1.5f), MovingItemPrefab("Runner", false, 1, 3, 2.5f) };
-        taxi = MovingItemPrefab("Taxi", true, 2, 5, 3f);
-        bench = Host.CreatePrefab("Bench", root => { var info = root.AddComponent<StandingReviveItemInfo>(); root.AddComponent<Animator>(); Item(root, info, 1, 3, 0.4f); });
+        // Walkers, cars and standing items carry their assets' ids: a new player has not unlocked
+        // the Runner, the Bus or the Pine.
+        walkers = new[] { MovingItemPrefab("Walker", false, 1, 2, 1.5f, "person_01"), MovingItemPrefab("Runner", false, 1, 3, 2.5f, "person_02") };
+        cars = new[] { MovingItemPrefab("Taxi", true, 2, 5, 3f, "car_01"), MovingItemPrefab("Bus", true, 2, 6, 2.5f, "car_02") };
+        trees = new[] { StandingItemPrefab("Palm", "tree_01"), StandingItemPrefab("Pine", "tree_02") };
         player = HolePrefab<PlayerController>("PlayerHole", "Player", hole =>
         {
             var camera = Make("Camera", hole.transform, 0, 12, -10);
@@ -74,8 +76,8 @@ public static class Scenes
         Host.RegisterScene("City", BuildCity);
     }
 
-    static GameObject[] walkers;
-    static GameObject taxi, bench, player, normalRobot, hardRobot;
+    static GameObject[] walkers, cars, trees;
+    static GameObject player, normalRobot, hardRobot;
 
     public static GameObject Make(string name, Transform parent = null, float x = 0, float y = 0, float z = 0)
     {
@@ -256,7 +258,7 @@ public static class Scenes
         Sphere(collider, radius, false);
     }
 
-    static GameObject MovingItemPrefab(string name, bool isCar, int level, int score, float speed)
+    static GameObject MovingItemPrefab(string name, bool isCar, int level, int score, float speed, string itemId)
     {
         return Host.CreatePrefab(name, root =>
         {
@@ -264,8 +266,13 @@ public static class Scenes
             info.isCar = isCar;
             info.moveSpeed = speed;
             info.humanAnimator = isCar ? null : root.AddComponent<Animator>();
-            Item(root, info, level, score, isCar ? 0.6f : 0.3f);
+            Item(root, info, level, score, isCar ? 0.6f : 0.3f, itemId);
         });
+    }
+
+    static GameObject StandingItemPrefab(string name, string itemId)
+    {
+        return Host.CreatePrefab(name, root => { var info = root.AddComponent<StandingReviveItemInfo>(); root.AddComponent<Animator>(); Item(root, info, 1, 3, 0.4f, itemId); });
     }
 
     static Transform[] Points(Transform parent, string name, params float[] xz)
@@ -329,7 +336,7 @@ public static class Scenes
 
         var standing = Make("StandingItems", null, 0, 0, -6).AddComponent<StandingItemRevive>();
         standing.revivePositions = Points(standing.transform, "Slot", -6, 0, -3, 0, 0, 0);
-        standing.itemPrefabs = new[] { bench };
+        standing.itemPrefabs = trees;
         standing.maxCountOfHuman = 2;
         standing.reviveTime = 4f;
 
@@ -352,10 +359,10 @@ public static class Scenes
         var road = Make("Road", null, 0, 0, -10);
         Points(road.transform, "P", -14, 0, 14, 0);
         road.AddComponent<CarRoadPositions>();
-        var cars = road.AddComponent<CarBorn>();
-        cars.itemPrefabs = new[] { taxi };
-        cars.maxCountOfCars = 2;
-        cars.timeInterval = 2f;
+        var carBorn = road.AddComponent<CarBorn>();
+        carBorn.itemPrefabs = cars;
+        carBorn.maxCountOfCars = 2;
+        carBorn.timeInterval = 2f;
 
         var killZone = Make("KillZone", null, 0, -1010, 0);
         Sphere(killZone, 1000f, true);

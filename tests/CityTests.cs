@@ -41,9 +41,9 @@ public class CityTests
     /// Into the city with every hole started; the robots are parked far apart and switched off so
     /// only what a test sets up happens. With start, steps on to the first frame of the round.
     /// </summary>
-    static PlayerController Enter(bool start = true)
+    static PlayerController Enter(bool start = true, PlayerRecord record = null, int seed = 1)
     {
-        World.Boot();
+        World.Boot(record, seed);
         World.EnterCity();
         Host.Step();
         var robots = Robots;
@@ -511,6 +511,29 @@ public class CityTests
         Assert.Equal(last, player.GetItemLevel());
         Assert.Equal(size, player.HoleSize);
         Assert.Equal(1f, player.expImage.fillAmount);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)] // unlocked in the warehouse
+    public void WalkersCarsAndStandingItemsOfAssetsNotUnlockedAreLockedPaintedAndStay(bool unlocked)
+    {
+        var record = new PlayerRecord();
+        var ids = new[] { "car_02", "person_02", "tree_02" };
+        if (unlocked)
+        {
+            record.unlockedItems.AddRange(ids);
+        }
+        var player = Enter(record: record, seed: 3); // a seed that stands a Pine among the trees
+        World.Seconds(3f);
+        var items = Object.FindObjectsOfType<ItemInfo>().Where(i => ids.Contains(i.itemId)).ToArray();
+        Assert.Equal(ids, items.Select(i => i.itemId).Distinct().OrderBy(id => id));
+        Assert.All(items, i => Assert.Equal(unlocked ? i.name.Replace("(Clone)", "Paint") : "Locked", i.GetComponentInChildren<Renderer>().sharedMaterials[0].name));
+
+        var pine = items.First(i => i is StandingReviveItemInfo);
+        Over(player, pine);
+        World.Seconds(1f);
+        Assert.Equal(unlocked, pine == null);
     }
 
     [Fact]
