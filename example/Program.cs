@@ -128,7 +128,7 @@ static class Program
             case "holes":
                 foreach (var hole in UnityEngine.Object.FindObjectsOfType<PlayerController>())
                 {
-                    Console.WriteLine(string.Format("  {0}{1}: level {2}, size {3:0.00}, at {4}{5}", hole.playerName, hole.isPlayer ? " (player)" : "", hole.GetItemLevel(), hole.HoleSize, hole.transform.position, hole.IsDead ? ", dead" : ""));
+                    Console.WriteLine(string.Format("  {0}{1}: level {2}, exp bar {3:0.00}, size {4:0.00}, at {5}{6}", hole.playerName, hole.isPlayer ? " (player)" : "", hole.GetItemLevel(), hole.expImage.fillAmount, hole.HoleSize, hole.transform.position, hole.IsDead ? ", dead" : ""));
                 }
                 break;
             case "items":

@@ -47,6 +47,8 @@ public static class Scenes
         // Walkers, cars and standing items carry their assets' ids: a new player has not unlocked
         // the Runner, the Bus or the Pine.
         walkers = new[] { MovingItemPrefab("Walker", false, 1, 2, 1.5f, "person_01"), MovingItemPrefab("Runner", false, 1, 3, 2.5f, "person_02") };
+        // The smallest items: even a level-1 EnemyController, which takes only what is below its level, takes walkers.
+        walkers[0].GetComponent<ItemInfo>().eatLevel = 0;
         cars = new[] { MovingItemPrefab("Taxi", true, 2, 5, 3f, "car_01"), MovingItemPrefab("Bus", true, 2, 6, 2.5f, "car_02") };
         trees = new[] { StandingItemPrefab("Palm", "tree_01"), StandingItemPrefab("Pine", "tree_02") };
         player = HolePrefab<PlayerController>("PlayerHole", "Player", hole =>
@@ -72,12 +74,23 @@ public static class Scenes
             robot.closeTargetWeight = 0.5f;
             robot.attackWeight = 0.5f;
         });
+        enemyHole = HolePrefab<EnemyController>("EnemyHole", "Enemy", enemy =>
+        {
+            RivalHud(enemy, out enemy.canvas, out enemy.enemyNameText, out enemy.iconBg, out enemy.iconStar);
+            enemy.moveSpeed = 3f;
+            enemy.currentCamera = Make("Camera", enemy.transform, 0, 12, -10);
+            enemy.targetTags = new[] { "Item", "Enemy", "Player" };
+            enemy.initTime = 2f;
+            var range = Make("SearchRange", enemy.transform);
+            enemy.searchRange = Sphere(range, enemy.searchRangeRadius = 8f, true);
+            range.AddComponent<EnemySearchArea>();
+        });
         Host.RegisterScene("MainMenu", BuildMainMenu);
         Host.RegisterScene("City", BuildCity);
     }
 
     static GameObject[] walkers, cars, trees;
-    static GameObject player, normalRobot, hardRobot;
+    static GameObject player, normalRobot, hardRobot, enemyHole;
 
     public static GameObject Make(string name, Transform parent = null, float x = 0, float y = 0, float z = 0)
     {
@@ -219,19 +232,25 @@ public static class Scenes
 
     public static void RobotParts(BaseRobot robot)
     {
-        var hud = robot.transform.Find("HoleCanvas");
-        robot.canvas = hud.GetComponent<Canvas>();
-        robot.enemyNameText = Graphic<Text>("Name", hud, 0, 0.5f, 3, 0.5f);
-        robot.iconBg = new GameObject[3];
-        robot.iconStar = new GameObject[3];
+        RivalHud(robot, out robot.canvas, out robot.enemyNameText, out robot.iconBg, out robot.iconStar);
+        robot.moveSpeed = 3f;
+    }
+
+    /// <summary>A rival hole's name and icons (one of each switched on at start) on its canvas.</summary>
+    static void RivalHud(PlayerController hole, out Canvas canvas, out Text nameText, out GameObject[] iconBg, out GameObject[] iconStar)
+    {
+        var hud = hole.transform.Find("HoleCanvas");
+        canvas = hud.GetComponent<Canvas>();
+        nameText = Graphic<Text>("Name", hud, 0, 0.5f, 3, 0.5f);
+        iconBg = new GameObject[3];
+        iconStar = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
-            robot.iconBg[i] = Make("IconBg" + i, hud);
-            robot.iconBg[i].SetActive(false);
-            robot.iconStar[i] = Make("IconStar" + i, hud);
-            robot.iconStar[i].SetActive(false);
+            iconBg[i] = Make("IconBg" + i, hud);
+            iconBg[i].SetActive(false);
+            iconStar[i] = Make("IconStar" + i, hud);
+            iconStar[i].SetActive(false);
         }
-        robot.moveSpeed = 3f;
     }
 
     /// <summary>
@@ -388,5 +407,10 @@ public static class Scenes
             } },
         };
         creator.itemTransparent = Make("ItemTransparent").AddComponent<ItemTransparent>();
+
+        // A hunter hole placed in the scene by the park, beside the holes the creator spawns.
+        var hunter = UnityEngine.Object.Instantiate(enemyHole, new Vector3(6, 0, 2), Quaternion.identity).GetComponent<EnemyController>();
+        hunter.name = "EnemyHole";
+        hunter.playerName = "Titan";
     }
 }

@@ -35,17 +35,21 @@ public class CityTests
     static T Named<T>(string name) where T : Component => Object.FindObjectsOfType<T>().Single(c => c.name == name);
     static int Rank(string name) => Board.RankList.Single(m => m.PlayerName == name).RankNumber;
     static int Score(string name) => Board.RankList.Single(m => m.PlayerName == name).Score;
+    static EnemyController Hunter => Object.FindObjectOfType<EnemyController>();
     static readonly Vector3 Clear = new Vector3(-40, 0, -40);
 
     /// <summary>
-    /// Into the city with every hole started; the robots are parked far apart and switched off so
-    /// only what a test sets up happens. With start, steps on to the first frame of the round.
+    /// Into the city; the robots are parked far apart and switched off, and the scene's hunter before
+    /// its first frame, so only what a test sets up happens. With start, steps on to the first frame
+    /// of the round.
     /// </summary>
-    static PlayerController Enter(bool start = true, PlayerRecord record = null, int seed = 1)
+    static PlayerController Enter(bool start = true, PlayerRecord record = null)
     {
-        World.Boot(record, seed);
-        World.EnterCity();
-        Host.Step();
+        World.Boot(record);
+        World.Press(World.Source<MainMenuViewModel>(MainMenuViewModel.BindName), "EnterGame");
+        Hunter.enabled = false; // before its search range has seen anything
+        Hunter.transform.position = new Vector3(200, 0, 300);
+        Host.Step(2);
         var robots = Robots;
         for (int i = 0; i < robots.Length; i++)
         {
@@ -81,9 +85,6 @@ public class CityTests
         hole.playerName = name;
         return hole;
     }
-
-    static GameObject[] Icons(Transform hud, string name) =>
-        Enumerable.Range(0, 3).Select(i => { var g = Scenes.Make(name + i, hud); g.SetActive(false); return g; }).ToArray();
 
     // ---- the jobs ----
 
@@ -144,7 +145,7 @@ public class CityTests
             World.EnterCity();
             Host.Step();
             var creator = Object.FindObjectOfType<BlackHoleCreater>();
-            var holes = Object.FindObjectsOfType<PlayerController>();
+            var holes = Object.FindObjectsOfType<PlayerController>().Where(h => h != Hunter).ToArray(); // the creator's
             var points = creator.createPositions.Select(p => (p.position.x, p.position.z)).ToList();
             var at = holes.Select(h => (h.transform.position.x, h.transform.position.z)).ToList();
             Assert.Equal(creator.enemyCount + 1, holes.Length);
@@ -428,55 +429,36 @@ public class CityTests
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void EnemyControllerChasesTheNearestLowerLevelItemOrFirstALowerLevelHole(bool withHole)
+    public void TheScenesEnemyControllerChasesTheNearestLowerLevelItemOrFirstALowerLevelHole(bool withHole)
     {
         var player = Enter(start: false);
         player.transform.position = Clear;
-        var home = new Vector3(100, 0, -100);
-        var enemy = NewHole<EnemyController>("Enemy", home, e => { });
-        enemy.currentCamera = Scenes.Make("Camera", enemy.transform, 0, 12, -10);
-        enemy.targetTags = new[] { "Item", "Enemy", "Player" };
+        var enemy = Hunter;
+        enemy.enabled = true;
         enemy.moveSpeed = 1f;
-        enemy.initTime = 5f;
-        var range = Scenes.Make("SearchRange", enemy.transform).AddComponent<SphereCollider>();
-        range.isTrigger = true;
-        range.radius = enemy.searchRangeRadius = 30f;
-        enemy.searchRange = range;
-        var hud = enemy.transform.Find("HoleCanvas");
-        enemy.canvas = hud.GetComponent<Canvas>();
-        enemy.enemyNameText = Scenes.Make("Name", hud).AddComponent<Text>();
-        enemy.iconBg = Icons(hud, "IconBg");
-        enemy.iconStar = Icons(hud, "IconStar");
-        Host.Step();
+        Host.Step(); // its Start
         LevelTo(enemy, 2);
-
-        Component Put(string name, float x, float z)
-        {
-            var item = Named<ItemInfo>(name);
-            item.transform.position = home + new Vector3(x, 0.5f, z);
-            return item;
-        }
-        var near = Put("Building00", 10, 0);  // level 1
-        Put("Building02", -25, 0);            // level 1, further
-        Put("Building20", 0, 3);              // level 2: not lower
-        foreach (var item in new[] { "Building00", "Building02", "Building20" })
-        {
-            enemy.HandleTriggerEnterSearchArea(Named<ItemInfo>(item).GetComponentInChildren<Collider>());
-        }
-        Component target = near;
-        if (withHole)
-        {
-            var prey = Robots[0];
-            prey.transform.position = home + new Vector3(0, 0, -20);
-            enemy.HandleTriggerEnterSearchArea(prey.GetComponent<SphereCollider>());
-            target = prey;
-        }
-
         while (!Menu.IsReady)
         {
             Host.Step();
         }
-        World.Seconds(3.5f); // a wander of noTargetTime, then the choice
+        World.Seconds(2.5f); // most of a wander of noTargetTime
+
+        // What comes into its search range now is what it chooses from at the wander's end.
+        var home = enemy.transform.position;
+        Component Put(Component item, float x, float z)
+        {
+            item.transform.position = home + new Vector3(x, item.transform.position.y, z);
+            return item;
+        }
+        Component target = Put(Named<ItemInfo>("Building00"), 4, 0); // level 1
+        Put(Named<ItemInfo>("Building02"), -7, 0);                   // level 1, further
+        Put(Named<ItemInfo>("Building20"), 0, 3);                    // level 2: not lower
+        if (withHole)
+        {
+            target = Put(Robots[0], 0, -6);
+        }
+        World.Seconds(1f);
         var from = enemy.transform.position;
         World.Seconds(1f);
         var moved = enemy.transform.position - from;
@@ -484,6 +466,19 @@ public class CityTests
         toward.y = 0;
         Assert.True(moved.magnitude > 0.5f);
         Assert.True(Vector3.Dot(moved.normalized, toward.normalized) > 0.99f);
+
+        if (!withHole)
+        {
+            // Eaten, it wanders with its camera off and comes back after deadTime.
+            enemy.ItemDie();
+            World.Seconds(enemy.deadTime - 0.5f);
+            Assert.True(enemy.IsDead);
+            Assert.False(enemy.currentCamera.activeSelf);
+            World.Seconds(1f);
+            Assert.False(enemy.IsDead);
+            Assert.True(enemy.currentCamera.activeSelf);
+            Assert.Empty(Host.exceptions);
+        }
     }
 
     // ---- rules ----
@@ -524,11 +519,17 @@ public class CityTests
         {
             record.unlockedItems.AddRange(ids);
         }
-        var player = Enter(record: record, seed: 3); // a seed that stands a Pine among the trees
-        World.Seconds(3f);
-        var items = Object.FindObjectsOfType<ItemInfo>().Where(i => ids.Contains(i.itemId)).ToArray();
-        Assert.Equal(ids, items.Select(i => i.itemId).Distinct().OrderBy(id => id));
-        Assert.All(items, i => Assert.Equal(unlocked ? i.name.Replace("(Clone)", "Paint") : "Locked", i.GetComponentInChildren<Renderer>().sharedMaterials[0].name));
+        var player = Enter(record: record);
+        var trees = Object.FindObjectOfType<StandingItemRevive>();
+        trees.itemPrefabs = trees.itemPrefabs.Where(p => p.GetComponent<ItemInfo>().itemId == "tree_02").ToArray(); // Pines from now on
+        foreach (var tree in Object.FindObjectsOfType<StandingReviveItemInfo>())
+        {
+            tree.Kill();
+        }
+        World.Seconds(trees.reviveTime + 0.5f);
+        var items = Object.FindObjectsOfType<ItemInfo>().Where(i => !(i is UnrevivableItemInfo)).ToArray();
+        Assert.All(items, i => Assert.Equal(record.unlockedItems.Contains(i.itemId) ? i.name.Replace("(Clone)", "Paint") : "Locked", i.GetComponentInChildren<Renderer>().sharedMaterials[0].name));
+        Assert.Equal(!unlocked, items.Any(i => i is RevivableItemInfo && !i.unlocked)); // Runners or Buses
 
         var pine = items.First(i => i is StandingReviveItemInfo);
         Over(player, pine);
