@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Gravity.ColorRoad;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
