@@ -259,8 +259,7 @@ public class AvatarViewModel : BindableMonoBehaviour {
 
 
     /// <summary>
-    /// Only Add events are handled. A key that is not an avatar ends the handler at once, so later
-    /// items and the refresh below are skipped.
+    /// Only Add events are handled. Keys that are not avatars are skipped.
     /// </summary>
     private void UnlockItemDictionary_CollectionChanged(object sender, NotifyCollectionChangedEventArgs propertyName)
     {
@@ -271,7 +270,7 @@ public class AvatarViewModel : BindableMonoBehaviour {
                 KeyValuePair<string, UnlockItem> keyValuePair = (KeyValuePair<string, UnlockItem>)item;
                 if(!avatarContainer.ContainsKey(keyValuePair.Key))
                 {
-                    return;
+                    continue;
                 }
                 avatarContainer[keyValuePair.Key].UpdateMessage(keyValuePair.Value);
             }
@@ -330,14 +329,19 @@ public class AvatarViewModel : BindableMonoBehaviour {
 
     #region Command
     /// <summary>
-    /// The balance is checked before ownership, so an owned skin the player cannot afford still
-    /// shows the shortage box. The purchase result arrives later through ReplyUnlockItemsEvent.
+    /// Ownership is checked before the balance, so an owned skin never shows the shortage box. The
+    /// purchase result arrives later through ReplyUnlockItemsEvent.
     /// </summary>
     void BuyAvatar()
     {
         string id = currentAvatarItem.AvatarItemID;
         ItemType itemType = currentAvatarItem.AvatarItemType;
         int diamond = GetDiamondByUnlockItemID(currentAvatarItem.UnlockItemID);
+        if (BagManager.Instance.InventoryMsg.UnlockItems.ContainsKey(id))
+        {
+            return;
+        }
+
         //Gold is diamond;
         if (PlayerCharacter.Instance.Gold < diamond)
         {
@@ -345,11 +349,6 @@ public class AvatarViewModel : BindableMonoBehaviour {
             args.messageText = "钻石不足";
             args.resultCallback = OnMessageBoxResult;
             MessageBoxManager.Instance.Open("HintMessageBox", args);
-            return;
-        }
-
-        if (BagManager.Instance.InventoryMsg.UnlockItems.ContainsKey(id))
-        {
             return;
         }
 

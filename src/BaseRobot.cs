@@ -66,6 +66,7 @@ public class BaseRobot : PlayerController
             }
             pendingList.Clear();
             reachTarget = false;
+            waitTimer = 0f;
             // A zero value here lets the caller treat the target timer as expired.
             changeTargetTimer = 0f;
         }

@@ -219,9 +219,10 @@ public class BlackHoleCreater : MonoBehaviour
     /// <returns></returns>  
     private string GetRandomName()
     {
-        if (nameDataList == null)
+        // Without a name left, the enemy's id keeps the fallback name unique.
+        if (nameDataList == null || nameDataList.Count == 0)
         {
-            return "Debug Name";
+            return "Debug Name " + Id;
         }
         // Names are removed once they are used, so every enemy name is unique. The pool must hold
         // at least enemyCount names after the player's name is removed.

@@ -26,7 +26,7 @@ public class CarBorn : MonoBehaviour
         bornTimer += Time.deltaTime;
         if(bornTimer >= timeInterval)
         {
-            CreateItem();
+            CreateItem(bornPosition);
             bornTimer = 0f;
         }
     }

@@ -66,7 +66,7 @@ public class EnemyController : PlayerController, IPositionMonitorTarget
             return;
         }
 
-        if (roundTimer.isGameOver)
+        if (!roundTimer.isStart || roundTimer.isGameOver)
             return;
 
         // While dead, the enemy wanders with its camera off and revives after deadTime seconds.
@@ -387,7 +387,8 @@ public class EnemyController : PlayerController, IPositionMonitorTarget
                 continue;
             holeTargets.Add(hole);
         }
-        // Holes that can be eaten always take priority over ordinary items, whatever the distance.
+        // Holes that can be eaten always take priority over ordinary items, whatever the distance;
+        // the items are taken when no hole can be chosen.
         if (holeTargets.Count != 0)
         {
             foreach (var hole in holeTargets)
@@ -403,14 +404,14 @@ public class EnemyController : PlayerController, IPositionMonitorTarget
                 }
             }
         } 
-        else
+        if (tempTarget == null)
         {
             foreach (var item in eatableTargets)
             {
                 Vector3 tempTargetPos = item.TargetPosition;
                 tempTargetPos.y = transform.position.y;
                 var sqrMagnitude = Vector3.SqrMagnitude(tempTargetPos - transform.position);
-                if (sqrMagnitude <= minDistance && item != targetItem)
+                if (sqrMagnitude <= minDistance && item != targetItem && !(item is IHole))
                 {
                     minDistance = sqrMagnitude;
                     tempTarget = item;

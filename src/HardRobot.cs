@@ -181,8 +181,10 @@ public class HardRobot : BaseRobot
                     }
                 }
             }
-            // Cooldown restarts whether the hunt continues or was swapped for an object.
+            // Cooldown restarts whether the hunt continues or was swapped for an object, and the
+            // hunt or the object is locked for targetLockRange.
             attackTimer = Time.time + Random.Range(lockPlayerRange.x, lockPlayerRange.y);
+            changeTargetTimer = Time.time + Random.Range(targetLockRange.x, targetLockRange.y);
             return;
         }
         else
@@ -192,9 +194,8 @@ public class HardRobot : BaseRobot
                 target = FindClosestTarget();
                 if (target != null)
                 {
-                    // This sets the attack cooldown, not changeTargetTimer, so the object lock
-                    // uses whatever changeTargetTimer already holds.
-                    attackTimer = Time.time + Random.Range(targetLockRange.x, targetLockRange.y);
+                    // The object is locked for targetLockRange; the attack cooldown is left as it is.
+                    changeTargetTimer = Time.time + Random.Range(targetLockRange.x, targetLockRange.y);
                 }
                 return;
             }

@@ -33,7 +33,7 @@ public class ItemTransparent : MonoBehaviour
         // Ray goes from player toward the camera, so it hits whatever hides the player.
         Vector3 rayDir = Vector3.Normalize(myCamera.transform.position - playerTransform.position);
         int count = Physics.RaycastNonAlloc(playerTransform.position, rayDir,
-            hits, 500f, LayerMask.GetMask("Default"));
+            hits, Vector3.Distance(myCamera.transform.position, playerTransform.position), LayerMask.GetMask("Default"));
 
         // Destroyed colliders compare equal to null and are skipped.
         for (int i = previousItemColliderList.Count, j = 0; j < i; ++j)

@@ -383,7 +383,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
 		if(RewardGetter.Instance.rankInfoRecord.rankCurrencyReward == 0)
 		{
 			//计算玩家的经验进度
-			ExpProgress = currentTotalExp/nextLevelExp;
+			ExpProgress = nextLevelExp > 0 ? currentTotalExp/nextLevelExp : 1;
 
 
 		}

@@ -354,9 +354,9 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
         }
 
         // For example, with 150 total exp, 100 at the start of the level and a next threshold of
-        // 300, the fill is 50/300, about 0.17.
+        // 300, the fill is 50/200, 0.25.
         var _tempCurrentExp = blackHoleCurrentExp - levelInitExp;
-        var _tempNextExp = holeItemData.ExpData;
+        var _tempNextExp = holeItemData.ExpData - levelInitExp;
         expImage.fillAmount = (float)_tempCurrentExp / _tempNextExp;
     }
 

@@ -71,13 +71,15 @@ public class PrefabInstantiateBinder : MonoBehaviour {
 
         // Loads from Resources under basePath, e.g. "BlackHoles/" + name.
         GameObject prefab = Resources.Load<GameObject>(basePath + name);
+        if (prefab == null)
+            return;
         GameObject obj = (GameObject) Instantiate(prefab);
 		obj.transform.SetParent(content);
 		obj.transform.localPosition = Vector3.zero;
 		obj.transform.localRotation = Quaternion.identity;
 		obj.transform.localScale = Vector3.one;
 
-		var transforms = GetComponentsInChildren<Transform>();
+		var transforms = obj.GetComponentsInChildren<Transform>();
 		for(int i = 0; i < transforms.Length; i ++){
 			transforms[i].gameObject.layer = content.gameObject.layer;
 		}

@@ -152,7 +152,7 @@ public class RevivableItemInfo : ItemInfo
 
         if (dir.sqrMagnitude < 0.15f)
         {
-            transform.position = moveVec;
+            nextPos = moveVec;
             theNextRoadPointIndex++;
             if (theNextRoadPointIndex >= roadRositions.Length)
             {

@@ -15,12 +15,14 @@ class ProbeRobot : NormalRobot
     public Transform Furthest() => FindFurthestTarget();
 
     /// <summary>What the robot does on arriving at a target: it waits maxWaitTime, then blacklists it.</summary>
-    public void GiveUpOn(Transform item)
+    public void WaitAt(Transform item, int frames)
     {
         target = item;
-        maxWaitTime = 0f;
         SetDirection(Vector3.zero);
-        UpdateWaitTimer();
+        for (int i = 0; i < frames; i++)
+        {
+            UpdateWaitTimer();
+        }
     }
 }
 
@@ -170,6 +172,23 @@ public class CityTests
         // Weights 1 (normal) to 3 (hard).
         Assert.Contains(typeof(NormalRobot), kinds);
         Assert.True(kinds.Count(k => k == typeof(HardRobot)) > kinds.Count(k => k == typeof(NormalRobot)));
+
+        // A data file with no names: every robot still comes, under a fallback name of its own.
+        var dataNames = GameDataSet.Instance.nameDataList;
+        GameDataSet.Instance.nameDataList = new List<string>();
+        try
+        {
+            World.Boot(new PlayerRecord { name = "Orbit" });
+            World.EnterCity();
+            Host.Step();
+        }
+        finally
+        {
+            GameDataSet.Instance.nameDataList = dataNames;
+        }
+        Assert.Empty(Host.exceptions);
+        Assert.Equal(Object.FindObjectOfType<BlackHoleCreater>().enemyCount, Robots.Length);
+        Assert.All(Robots, r => Assert.Equal("Debug Name " + r.id, r.playerName));
     }
 
     [Fact]
@@ -331,8 +350,39 @@ public class CityTests
 
         Named<ItemInfo>("Building20").isDead = true; // dead but still listed
         Assert.Equal("Building30", probe.Closest().name);
-        probe.GiveUpOn(probe.Closest());
+        probe.WaitAt(probe.Closest(), 31); // a frame past maxWaitTime (1 s)
         Assert.Equal("Building31", probe.Closest().name);
+        probe.WaitAt(probe.Closest(), 1); // the next target is waited on afresh
+        Assert.Equal("Building31", probe.Closest().name);
+    }
+
+    [Fact]
+    public void AHardRobotKeepsToThePickedObjectThenHuntsASmallerHoleForTheirLocks()
+    {
+        Enter(start: false);
+        var hunter = NewHole<HardRobot>("Hunter", new Vector3(-200, 0, 0), robot =>
+        {
+            Scenes.RobotParts(robot);
+            robot.targetLockRange = robot.attackLockRange = robot.lockPlayerRange = new Vector2(1, 1);
+            robot.attackWeight = 0f; // when idle, only the closest object
+        });
+        Host.Step();
+        LevelTo(hunter, 3);
+        Named<ItemInfo>("Building20").transform.position = new Vector3(-190, 0.5f, 0);
+        while (!Menu.IsReady)
+        {
+            Host.Step();
+        }
+        Host.Step(); // picks the object
+        var prey = Robots.First(r => r != hunter);
+        prey.transform.position = new Vector3(-200, 0, -8);
+
+        World.Seconds(1.5f); // the object's lock is over, the hunt's is not
+        var from = hunter.transform.position;
+        World.Seconds(0.4f);
+        var moved = hunter.transform.position - from;
+        Assert.True(moved.magnitude > 1f);
+        Assert.True(Vector3.Dot(moved.normalized, (prey.transform.position - from).normalized) > 0.99f);
     }
 
     [Fact]
@@ -457,16 +507,27 @@ public class CityTests
         {
             target = Put(Robots[0], 0, -6);
         }
+        // Where it heads over the next second.
+        void Heads(Component to)
+        {
+            var from = enemy.transform.position;
+            World.Seconds(1f);
+            var moved = enemy.transform.position - from;
+            var toward = to.transform.position - from;
+            toward.y = 0;
+            Assert.True(moved.magnitude > 0.5f);
+            Assert.True(Vector3.Dot(moved.normalized, toward.normalized) > 0.99f);
+        }
         World.Seconds(1f);
-        var from = enemy.transform.position;
-        World.Seconds(1f);
-        var moved = enemy.transform.position - from;
-        var toward = target.transform.position - from;
-        toward.y = 0;
-        Assert.True(moved.magnitude > 0.5f);
-        Assert.True(Vector3.Dot(moved.normalized, toward.normalized) > 0.99f);
+        Heads(target);
 
-        if (!withHole)
+        if (withHole)
+        {
+            // The chase over, the hole it chased is passed over for the nearest item.
+            World.Seconds(2f);
+            Heads(Named<ItemInfo>("Building00"));
+        }
+        else
         {
             // Eaten, it wanders with its camera off and comes back after deadTime.
             enemy.ItemDie();
@@ -490,7 +551,7 @@ public class CityTests
 
         player.ExpUp(Hole(2).ExpData); // past two thresholds, one level
         Assert.Equal(2, player.GetItemLevel());
-        Assert.Equal((float)(Hole(2).ExpData - Hole(1).ExpData) / Hole(2).ExpData, player.expImage.fillAmount, 4);
+        Assert.Equal(1f, player.expImage.fillAmount, 4); // the bar spans level 2's own exp: full
 
         player.ExpUp(Hole(last).ExpData - Hole(2).ExpData);
         while (player.GetItemLevel() < last)

@@ -212,6 +212,14 @@ public class MenuTests
         Host.Step();
 
         Assert.Equal(new[] { "Galaxy(Clone)" }, Children(model));
+
+        // Content outside the binder: the new model takes its layer.
+        var stand = new GameObject("Stand") { layer = 5 };
+        model.GetComponent<PrefabInstantiateBinder>().content = stand.transform;
+        shop.SelectedIndex = 2;
+        Host.Step();
+        Assert.Equal(new[] { "Ocean(Clone)" }, Children(stand.transform));
+        Assert.Equal(5, stand.transform.GetChild(0).gameObject.layer);
     }
 
     [Fact]
