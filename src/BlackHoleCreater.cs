@@ -224,8 +224,8 @@ public class BlackHoleCreater : MonoBehaviour
         {
             return "Debug Name " + Id;
         }
-        // Names are removed once they are used, so every enemy name is unique. The pool must hold
-        // at least enemyCount names after the player's name is removed.
+        // Names are removed once they are used, so every enemy name is unique. Once the pool is
+        // empty, the fallback above names the rest.
         var index = UnityEngine.Random.Range(0, nameDataList.Count);
         var name = nameDataList[index];
         nameDataList.RemoveAt(index);
