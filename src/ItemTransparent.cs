@@ -25,10 +25,10 @@ public class ItemTransparent : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        MakeItemTransparent3();
+        MakeItemTransparent();
     }
 
-    private void MakeItemTransparent3()
+    private void MakeItemTransparent()
     {
         // Ray goes from player toward the camera, so it hits whatever hides the player.
         Vector3 rayDir = Vector3.Normalize(myCamera.transform.position - playerTransform.position);
