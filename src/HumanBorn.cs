@@ -39,7 +39,7 @@ public class HumanBorn : MonoBehaviour
     private void CreateItem()
     {
         int itemIndex = Random.Range(0, itemPrefabs.Length);
-        GameObject humanObj = (GameObject)Instantiate(itemPrefabs[itemIndex], humanBornPositions[0].position, Quaternion.identity);
+        GameObject humanObj = Instantiate(itemPrefabs[itemIndex], humanBornPositions[0].position, Quaternion.identity);
 
         RevivableItemInfo info = humanObj.GetComponentInChildren<RevivableItemInfo>();
         // Spawned at point 0, so the walker heads for point 1 next; this needs at least two road

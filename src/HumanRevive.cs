@@ -52,7 +52,7 @@ public class HumanRevive : MonoBehaviour
         // create human in random item
         int itemIndex = Random.Range(0, itemPrefabs.Length);
         int randomRoadStartPointIndex = Random.Range(0, humanBornPositions.Length);
-        GameObject humanObj = (GameObject)Instantiate(itemPrefabs[itemIndex], humanBornPositions[randomRoadStartPointIndex].position, Quaternion.identity);
+        GameObject humanObj = Instantiate(itemPrefabs[itemIndex], humanBornPositions[randomRoadStartPointIndex].position, Quaternion.identity);
 
         // the randomRoadStartPointIndex road point is begin point , so the next is randomRoadStartPointIndex+1 road point
         RevivableItemInfo info = humanObj.GetComponentInChildren<RevivableItemInfo>();

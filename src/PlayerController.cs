@@ -407,7 +407,7 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
     {
         var avatarInfo = GameDataSet.Instance.GetAvatarData(avatarId);
         var _avatarPrefab = Resources.Load<GameObject>("BlackHoles/BlackHole/" + avatarInfo.InGameAssetName);
-        var _avatar = Instantiate(_avatarPrefab) as GameObject;
+        var _avatar = Instantiate(_avatarPrefab);
         _avatar.transform.SetParent(avatarObj.transform);
         _avatar.transform.localPosition = Vector3.zero;
         _avatar.transform.localScale = Vector3.one;

@@ -73,7 +73,7 @@ public class PrefabInstantiateBinder : MonoBehaviour {
         GameObject prefab = Resources.Load<GameObject>(basePath + name);
         if (prefab == null)
             return;
-        GameObject obj = (GameObject) Instantiate(prefab);
+        GameObject obj = Instantiate(prefab);
 		obj.transform.SetParent(content);
 		obj.transform.localPosition = Vector3.zero;
 		obj.transform.localRotation = Quaternion.identity;
