@@ -396,10 +396,10 @@ public class EnemyController : PlayerController, IPositionMonitorTarget
                 Vector3 tempTargetPos = hole.TargetPosition;
                 tempTargetPos.y = transform.position.y;
                 var sqrMagnitude = Vector3.SqrMagnitude(tempTargetPos - transform.position);
-                if (sqrMagnitude <= minDistance && targetItem != hole as IItemsDataInfo && hole.IsDead == false)
+                if (sqrMagnitude <= minDistance && targetItem != hole && hole.IsDead == false)
                 {
                     minDistance = sqrMagnitude;
-                    tempTarget = hole as IItemsDataInfo;
+                    tempTarget = hole;
                     tempTargetPosition = tempTargetPos;
                 }
             }
