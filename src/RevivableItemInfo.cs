@@ -20,7 +20,7 @@ public class RevivableItemInfo : ItemInfo
     internal HumanRevive humanRevive;
     internal CarBorn carBorn;
 
-    Transform[] roadRositions;
+    Transform[] roadPositions;
 
     private float startHeight;
     private bool initAnimator;
@@ -31,32 +31,32 @@ public class RevivableItemInfo : ItemInfo
 
         if (isCar)
         {
-            roadRositions = carRoadPositions.CarRoadPointsPositions;
+            roadPositions = carRoadPositions.CarRoadPointsPositions;
         }
         else
         {
-            roadRositions = humanRoadPositions.HumanRoadPointsPositions;
+            roadPositions = humanRoadPositions.HumanRoadPointsPositions;
         }
         // The object starts on the point before its target, wrapping to the last point when the
         // index is 0.
-        transform.LookAt(roadRositions[theNextRoadPointIndex]);
+        transform.LookAt(roadPositions[theNextRoadPointIndex]);
 
         if (theNextRoadPointIndex - 1 < 0)
         {
-            transform.position = roadRositions[roadRositions.Length - 1].position;
+            transform.position = roadPositions[roadPositions.Length - 1].position;
         }
         else
         {
-            transform.position = roadRositions[theNextRoadPointIndex - 1].position;
+            transform.position = roadPositions[theNextRoadPointIndex - 1].position;
         }
 
 
         if (!unlocked)
         {
-            var _setMaterail = gameObject.GetComponent<SetLockedItemMaterial>();
-            if (_setMaterail != null)
+            var _lockedMaterial = gameObject.GetComponent<SetLockedItemMaterial>();
+            if (_lockedMaterial != null)
             {
-                _setMaterail.SetLockedMaterial(true);
+                _lockedMaterial.SetLockedMaterial(true);
             }
         }
 
@@ -64,9 +64,9 @@ public class RevivableItemInfo : ItemInfo
         // physics pushing it.
         colliders = new List<Collider>();
         gameObject.GetComponentsInChildren<Collider>(colliders);
-        foreach (var a  in colliders)
+        foreach (var itemCollider in colliders)
         {
-            a.isTrigger = true;
+            itemCollider.isTrigger = true;
         }
         selfRig.isKinematic=true;
         selfRig.useGravity = false;
@@ -81,9 +81,9 @@ public class RevivableItemInfo : ItemInfo
         var result = base.StartFallDown(layer);
         if (!result) { return false; }
 
-        foreach (var a in colliders)
+        foreach (var itemCollider in colliders)
         {
-            a.isTrigger = false;
+            itemCollider.isTrigger = false;
         }
         selfRig.isKinematic = false;
         selfRig.useGravity = true;
@@ -98,11 +98,11 @@ public class RevivableItemInfo : ItemInfo
     {
         base.StopFallDown(layer);
 
-        foreach (var a in colliders)
+        foreach (var itemCollider in colliders)
         {
-            a.attachedRigidbody.isKinematic = true;
-            a.attachedRigidbody.useGravity = false;
-            a.isTrigger = true;
+            itemCollider.attachedRigidbody.isKinematic = true;
+            itemCollider.attachedRigidbody.useGravity = false;
+            itemCollider.isTrigger = true;
         }
     }
 
@@ -144,7 +144,7 @@ public class RevivableItemInfo : ItemInfo
         {
             return;
         }
-        Vector3 moveVec = roadRositions[theNextRoadPointIndex].position;
+        Vector3 moveVec = roadPositions[theNextRoadPointIndex].position;
         moveVec.y = transform.position.y;
         Vector3 dir = moveVec - transform.position;
         Vector3 nextPos = transform.position + Vector3.Normalize(dir) * moveSpeed * Time.deltaTime;
@@ -154,7 +154,7 @@ public class RevivableItemInfo : ItemInfo
         {
             nextPos = moveVec;
             theNextRoadPointIndex++;
-            if (theNextRoadPointIndex >= roadRositions.Length)
+            if (theNextRoadPointIndex >= roadPositions.Length)
             {
                 theNextRoadPointIndex = 0;
             }

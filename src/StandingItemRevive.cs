@@ -41,32 +41,32 @@ public class StandingItemRevive : HumanRevive
     private void CreateItem()
     {
         int randomIndex = Random.Range(0, itemPrefabs.Length);
-        int tempIndex = 0;
-        foreach (var index in isTakenOver)
+        int freeIndex = 0;
+        foreach (var isTaken in isTakenOver)
         {
-            if (index)
+            if (isTaken)
             {
-                tempIndex++;
+                freeIndex++;
                 continue;
             }
 
             break;
         }
 
-        GameObject itemPrefab;
+        GameObject item;
         if (!isRandomDirection)
         {
-            itemPrefab = Instantiate(itemPrefabs[randomIndex], revivePositions[tempIndex].position, Quaternion.Euler(new Vector3(0, rotationY, 0)));
+            item = Instantiate(itemPrefabs[randomIndex], revivePositions[freeIndex].position, Quaternion.Euler(new Vector3(0, rotationY, 0)));
         }
         else
         {
-            itemPrefab = Instantiate(itemPrefabs[randomIndex], revivePositions[tempIndex].position, Quaternion.Euler(new Vector3(0, Random.Range(0f, 360f), 0)));
+            item = Instantiate(itemPrefabs[randomIndex], revivePositions[freeIndex].position, Quaternion.Euler(new Vector3(0, Random.Range(0f, 360f), 0)));
         }
 
-        isTakenOver[tempIndex] = true;
+        isTakenOver[freeIndex] = true;
 
-        var standingRevive = itemPrefab.GetComponentInChildren<StandingReviveItemInfo>();
+        var standingRevive = item.GetComponentInChildren<StandingReviveItemInfo>();
         standingRevive.standingItemRevive = this;
-        standingRevive.takenIndex = tempIndex;
+        standingRevive.takenIndex = freeIndex;
     }
 }
