@@ -14,7 +14,7 @@ public class BlackHoleCreater : MonoBehaviour
     {
         public GameObject prefab;
         public float weight;
-        internal float propability;
+        internal float probability;
     }
 
     [Serializable]
@@ -53,7 +53,7 @@ public class BlackHoleCreater : MonoBehaviour
         endIndex = createPositions.Length - 1;
         Id = 1;
         var playerLevel = PlayerCharacter.Instance.PlayerMsg != null ? PlayerCharacter.Instance.PlayerMsg.Level : 1;
-        // Config apawn rules
+        // Config spawn rules
         var config = enemySpawnConfig.Find(x => playerLevel >= x.levelMin && playerLevel <= x.levelMax);
         var enemyArray = config.enemyConfig;
         enemyPrefabs = new List<EnemyConfig>();
@@ -68,8 +68,8 @@ public class BlackHoleCreater : MonoBehaviour
         var progress = 0.0f;
         foreach (var e in enemyPrefabs)
         {
-            e.propability = progress + e.weight / totalWeight;
-            progress = e.propability;
+            e.probability = progress + e.weight / totalWeight;
+            progress = e.probability;
         }
 
         // Create player
@@ -85,8 +85,8 @@ public class BlackHoleCreater : MonoBehaviour
             var enemyName = GetRandomName();
             
             // The float Random.Range includes 1.0, which still matches the final threshold of 1.0.
-            var threadhold = UnityEngine.Random.Range(0.0f, 1.0f);
-            var prefab = enemyPrefabs.Find(x => threadhold <= x.propability).prefab;
+            var roll = UnityEngine.Random.Range(0.0f, 1.0f);
+            var prefab = enemyPrefabs.Find(x => roll <= x.probability).prefab;
             // Random create black hole
             CreateEnemyBlackHole(GetRandomIndex(), prefab, enemyName);
 
@@ -117,10 +117,10 @@ public class BlackHoleCreater : MonoBehaviour
         FollowBlackHoleMenuViewModel.Instance.AddPlayerBalckHoleInfo(PlayerCharacter.Instance.PlayerName, PlayerCharacter.Instance.Level, GetIconBgName(), GetIconName());
         
         // Takes the player's name out of the pool so no enemy gets the same name.
-        var index1 = nameDataList.IndexOf(player.playerName);
-        if (index1 != -1)
+        var nameIndex = nameDataList.IndexOf(player.playerName);
+        if (nameIndex != -1)
         {
-            nameDataList.RemoveAt(index1);
+            nameDataList.RemoveAt(nameIndex);
         }
     }
 

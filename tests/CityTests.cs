@@ -165,7 +165,7 @@ public class CityTests
             foreach (var config in configs)
             {
                 sum += config.weight;
-                Assert.Equal(sum / total, config.propability, 5);
+                Assert.Equal(sum / total, config.probability, 5);
             }
             kinds.AddRange(holes.Where(h => !h.isPlayer).Select(h => h.GetType()));
         }
