@@ -141,7 +141,7 @@ public class BaseRobot : PlayerController
     }
 
     /// <summary>
-    /// Returns the reachable item that is farthest away. Because minDis starts at float.MinValue,
+    /// Returns the reachable item that is farthest away. Because maxDis starts at float.MinValue,
     /// the first item that qualifies is always taken. Returns null when nothing qualifies.
     /// </summary>
     protected Transform FindFurthestTarget()
@@ -152,7 +152,7 @@ public class BaseRobot : PlayerController
         // with the indices of dead items.
         pendingStorage.Clear();
         var item = default(ItemInfo);
-        var minDis = float.MinValue;
+        var maxDis = float.MinValue;
         var count = list.Count;
         var currentPos = transform.position;
         for (int i = 0; i < count; i++)
@@ -167,16 +167,16 @@ public class BaseRobot : PlayerController
                 continue;
             if (dataInfo.robotRequireSize > currentLevel)
                 continue;
-            var tans = dataInfo.transform;
-            var targetPos = tans.position;
+            var itemTransform = dataInfo.transform;
+            var targetPos = itemTransform.position;
             // Items standing more than 2 units above the robot are skipped.
             if (targetPos.y - transform.position.y > 2f)
                 continue;
             var dis = (targetPos - currentPos).sqrMagnitude;
-            if (dis <= minDis)
+            if (dis <= maxDis)
                 continue;
             item = dataInfo;
-            minDis = dis;
+            maxDis = dis;
         }
         return item != null ? item.transform : null;
     }
@@ -207,11 +207,11 @@ public class BaseRobot : PlayerController
                 continue;
             if (dataInfo.robotRequireSize > currentLevel || dataInfo.robotRequireSize < currentLevel - 2)
                 continue;
-            var tans = dataInfo.transform;
-            var dis = (tans.position - currentPos).sqrMagnitude;
+            var itemTransform = dataInfo.transform;
+            var dis = (itemTransform.position - currentPos).sqrMagnitude;
             if (dis > minDis)
                 continue;
-            if (hateTargets.Contains(tans))
+            if (hateTargets.Contains(itemTransform))
                 continue;
             item = dataInfo;
             minDis = dis;

@@ -200,8 +200,8 @@ public class HardRobot : BaseRobot
                 return;
             }
 
-            float rt = Random.Range(0.0f, 1.0f);
-            if (rt < closeTargetWeight)
+            float roll = Random.Range(0.0f, 1.0f);
+            if (roll < closeTargetWeight)
             {
                 target = FindClosestTarget();
                 if (target != null)
@@ -252,11 +252,11 @@ public class HardRobot : BaseRobot
                 continue;
             }
 
-            float length = (item.transform.position - transform.position).sqrMagnitude;
+            float sqrDistance = (item.transform.position - transform.position).sqrMagnitude;
             // Compared squared to avoid a square root; 400 squared units equals 20 units.
-            if (length < minDistSqr && length <= 400)
+            if (sqrDistance < minDistSqr && sqrDistance <= 400)
             {
-                minDistSqr = length;
+                minDistSqr = sqrDistance;
                 ret = item;
             }
         }

@@ -68,10 +68,10 @@ public class NormalRobot : BaseRobot
             }
             else
             {
-                float rt = UnityEngine.Random.Range(0.0f, 1.0f);
+                float roll = UnityEngine.Random.Range(0.0f, 1.0f);
                 // Robots that passed the attackWeight roll pick closest or furthest with equal
                 // odds.
-                if (rt < 0.5f)
+                if (roll < 0.5f)
                 {
                     target = FindClosestTarget();
                 }

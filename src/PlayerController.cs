@@ -305,8 +305,8 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
     /// </summary>
     public void ExpUp(int exp)
     {
-        int quasiLevel = currentLevel + 1;
-        var holedata = GameDataSet.Instance.GetHoleData(quasiLevel);
+        int nextLevel = currentLevel + 1;
+        var holedata = GameDataSet.Instance.GetHoleData(nextLevel);
 
         if (holedata == null)
         {
@@ -338,8 +338,8 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
             {
                 // The camera is moved back along its line to the hole by CameraUpRate, so the view
                 // widens as the hole grows.
-                Vector3 cameraTransform = Vector3.Normalize(transform.position - currentCamera.transform.position);
-                currentCamera.transform.position += -cameraTransform * holedata.CameraUpRate;
+                Vector3 cameraToHole = Vector3.Normalize(transform.position - currentCamera.transform.position);
+                currentCamera.transform.position += -cameraToHole * holedata.CameraUpRate;
             }
 
             levelInitExp = holeItemData.ExpData;
@@ -355,9 +355,9 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
 
         // For example, with 150 total exp, 100 at the start of the level and a next threshold of
         // 300, the fill is 50/200, 0.25.
-        var _tempCurrentExp = blackHoleCurrentExp - levelInitExp;
-        var _tempNextExp = holeItemData.ExpData - levelInitExp;
-        expImage.fillAmount = (float)_tempCurrentExp / _tempNextExp;
+        var expInLevel = blackHoleCurrentExp - levelInitExp;
+        var expOfLevel = holeItemData.ExpData - levelInitExp;
+        expImage.fillAmount = (float)expInLevel / expOfLevel;
     }
 
     /// <summary>
