@@ -261,11 +261,11 @@ public class AvatarViewModel : BindableMonoBehaviour {
     /// <summary>
     /// Only Add events are handled. Keys that are not avatars are skipped.
     /// </summary>
-    private void UnlockItemDictionary_CollectionChanged(object sender, NotifyCollectionChangedEventArgs propertyName)
+    private void UnlockItemDictionary_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
-        if (propertyName.Action == NotifyCollectionChangedAction.Add)
+        if (e.Action == NotifyCollectionChangedAction.Add)
         {
-            foreach (var item in propertyName.NewItems)
+            foreach (var item in e.NewItems)
             {
                 KeyValuePair<string, UnlockItem> keyValuePair = (KeyValuePair<string, UnlockItem>)item;
                 if(!avatarContainer.ContainsKey(keyValuePair.Key))

@@ -112,15 +112,14 @@ public class FollowBlackHoleMenuViewModel : BindableMonoBehaviour {
     /// <summary>
     /// 添加玩家被黑洞吞噬之后的进度信息
     /// </summary>
-    public void AddPlayerBalckHoleInfo(string blackHoleName, int blackHoleLevel, string blackHoleIconBg, int startCount)
+    public void AddPlayerBalckHoleInfo(string blackHoleName, int blackHoleLevel, string blackHoleIconBg, int starCount)
     {
-        // The startCount argument fills StarCount.
         FollowBlackHoleItemModel item = new FollowBlackHoleItemModel
         {
             BlackHoleName = blackHoleName,
             BlackHoleLevel = blackHoleLevel,
             BlackHoleIconBg = blackHoleIconBg,
-            StarCount = startCount
+            StarCount = starCount
         };
 
         playersItemList.Add(item);

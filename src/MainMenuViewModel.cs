@@ -287,7 +287,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
 		if(RewardGetter.Instance.rankInfoRecord == null)
 			return;
 		
-		//因为如果没有取得经验值，那么RewardGetter.Instance.rankInfoRecord = new RankInformation();
+		//因为如果没有取得经验值，那么RewardGetter.Instance.rankInfoRecord = new PlayerRankInfoRecord();
 		if(RewardGetter.Instance.rankInfoRecord.rankCurrencyReward == 0)
 			return;
 		
@@ -396,9 +396,9 @@ public class MainMenuViewModel : BindableMonoBehaviour
 			ExpProgress = (PlayerCharacter.Instance.PlayerMsg.CurrentLevelExp)/PlayerCharacter.Instance.NextLevelExp;
 
 			aimAscend = RewardGetter.Instance.rankInfoRecord.rankCurrencyReward/PlayerCharacter.Instance.NextLevelExp;
-			float lastPorgress = ExpProgress;
+			float lastProgress = ExpProgress;
 			ExpProgress = ExpProgress-aimAscend;
-			aimAscend = lastPorgress;
+			aimAscend = lastProgress;
 		}
 
 		//根据自己的等级显示对应的图片
@@ -431,7 +431,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
 		int modNum = figureLevel % 3;
 
 		//得到任意图片*3 的商
-		int sum = (figureLevel-1) / 3;
+		int iconIndex = (figureLevel-1) / 3;
 
 
 		//显示等级状态
@@ -449,7 +449,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
 		}
 
 		//显示对应的等级图片
-		switch(sum)
+		switch(iconIndex)
 		{
 		case 0:
 			PlayerIcon = "ICON_dengji_01";
