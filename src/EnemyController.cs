@@ -181,19 +181,19 @@ public class EnemyController : PlayerController, IPositionMonitorTarget
     /// <summary>
     /// Move to random position
     /// </summary>
-    private void MoveToRandomPosition(float tempTime)
+    private void MoveToRandomPosition(float duration)
     {
         if (randomDirectionTimer == 0)
         {
             GetRandomDirection();
             randomDirectionTimer += Time.deltaTime;
         }
-        else if (randomDirectionTimer < tempTime)
+        else if (randomDirectionTimer < duration)
         {
             Move(enemyRandomDirection);
             randomDirectionTimer += Time.deltaTime;
         }
-        else if (randomDirectionTimer >= tempTime)
+        else if (randomDirectionTimer >= duration)
         {
             randomDirectionTimer = 0;
             UpdateSearchRange();

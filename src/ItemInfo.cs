@@ -112,9 +112,9 @@ public class ItemInfo : MonoBehaviour, IItemsDataInfo, IEqualityComparer, IEqual
         // 安全查找：如果物品不在字典中，则视为解锁
         if (!dict.TryGetValue(itemId, out var _)) return true;
         // 查询背包中的解锁状态
-        if (BagManager.Instance.UnlockItemDictionary.TryGetValue(itemId, out var unlocked))
+        if (BagManager.Instance.UnlockItemDictionary.TryGetValue(itemId, out var unlockItem))
         {
-            return unlocked.IsUnlock;
+            return unlockItem.IsUnlock;
         }
         // 被明确标记为需要解锁且未解锁
         return false;

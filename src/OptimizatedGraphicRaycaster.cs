@@ -142,7 +142,7 @@ public class OptimizatedGraphicRaycaster : BaseRaycaster
         float hitDistance = float.MaxValue;
 
         // Without a camera the ray keeps its default value. Distances are not computed from it in
-        // that case, because line 292 forces them to 0.
+        // that case, because the loop below forces them to 0.
         Ray ray = new Ray();
 
         if (eventCamera != null)

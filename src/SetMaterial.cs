@@ -52,15 +52,15 @@ public class SetMaterial : MonoBehaviour
     [ContextMenu("Init")]
     public void Init()
     {
-        var _renderes = GetComponentsInChildren<Renderer>();
+        var _renderers = GetComponentsInChildren<Renderer>();
 
-        configs = new MaterialConfig[_renderes.Length];
+        configs = new MaterialConfig[_renderers.Length];
 
-        for (var i = 0; i < _renderes.Length; i++)
+        for (var i = 0; i < _renderers.Length; i++)
         {
             configs[i] = new MaterialConfig();
-            configs[i].meshRenderer = _renderes[i];
-            configs[i].originalMaterial = _renderes[i].sharedMaterials;
+            configs[i].meshRenderer = _renderers[i];
+            configs[i].originalMaterial = _renderers[i].sharedMaterials;
 
             specialMaterials = new Material[configs[i].originalMaterial.Length];
             for (int j = 0; j < specialMaterials.Length; j++)
