@@ -87,7 +87,7 @@ public class CityTests
         return hole;
     }
 
-    // ---- the jobs ----
+    // ---- a round and its parts ----
 
     [Fact]
     public void RoundTimerCountsDownReadyThenTheRoundWithAlarmsAndEndsInSettlement()
