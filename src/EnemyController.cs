@@ -209,7 +209,7 @@ public class EnemyController : PlayerController, IPositionMonitorTarget
         if (targetItem == null)
         {
             isNoTarget = true;
-            MoveToRandomPosition(3f);
+            MoveToRandomPosition(noTargetTime);
             isFollow = false;
             followTimer = 0f;
             return;
@@ -243,7 +243,7 @@ public class EnemyController : PlayerController, IPositionMonitorTarget
         if (targetItem == null)
         {
             isNoTarget = true;
-            MoveToRandomPosition(3f);
+            MoveToRandomPosition(noTargetTime);
             return;
         }
         targetPosition = targetItem.TargetPosition;
